@@ -9,7 +9,6 @@ using Ixbeto.DORVIZA.Config;
 using Ixbeto.DORVIZA.Data;
 using System.Web;
 using ICSharpCode.SharpZipLib.Zip;
-using Ixbeto.DORVIZA.Config.Exceptions;
 using Microsoft.Office.Interop.Word;
 
 namespace Ixbeto.DORVIZA

@@ -1,6 +1,4 @@
 using System.Collections;
-using Ixbeto.Common;
-using Ixbeto.DORVIZA.Model;
 
 
 namespace Ixbeto.DORVIZA

@@ -30,11 +30,11 @@ namespace Ixbeto.DORVIZA
 		/// </summary>
 		public IndexTerm(int id, bool userDB)
 		{
+			// Set before Read, which picks the database from the flag.
+			this.IsFromUserDB = userDB;
 			using(IDataReader rdr = this.Read(id))
 			{
 				rdr.Read();
-				// Set before Inflate so the flag is in place for the whole load.
-				this.IsFromUserDB = userDB;
 				this.Inflate(rdr);
 			}
 		}

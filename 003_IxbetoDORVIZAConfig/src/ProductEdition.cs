@@ -1,10 +1,15 @@
 namespace Ixbeto.DORVIZA.Config
 {
 	/// <summary>
-	/// Summary description for ProductEdition.
+	/// Enumerates all the possible release editions of the product.
 	/// </summary>
 	public enum ProductEdition
 	{
+		/// <summary>
+		/// Sentinel below zero, so Educational takes 0 and later editions count upward.
+		/// </summary>
+		Unknown = -1,
+		Educational,
 		/// <summary>
 		/// Settings.HomeDocumentID groups Enterprise with Professional.
 		/// </summary>
@@ -12,7 +17,15 @@ namespace Ixbeto.DORVIZA.Config
 		Professional,
 		Standard,
 		Local,
-		Unknown,
-		Enterprise
+		Enterprise,
+		Start,
+		Premium,
+		Free,
+		Pro,
+		AudioEnabled,
+		Publisher,
+		LocalPublisher,
+		DORVIZA_LITE,
+		DORVIZA_CLASSROOM
 	}
 }

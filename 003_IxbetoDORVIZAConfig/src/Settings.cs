@@ -1126,7 +1126,7 @@ namespace Ixbeto.DORVIZA.Config
                 {
                     _instance.HomeDocumentID_STD = value;
                 }
-                else if ( _prodEdition == ProductEdition.Education) {
+                else {
                     _instance.HomeDocumentID_EDU = value;
                 }
 

@@ -58,7 +58,7 @@ namespace Ixbeto.DORVIZA.Data
 		private static bool isDatabaseAvailable()
 		{
 			// check if database file exists first
-			string mpmmuserDB = System.IO.Path.Combine(Settings.DORVIZAAppDataPath, "MPMMUSer.dat");
+			string mpmmuserDB = System.IO.Path.Combine(Settings.DORVIZAAppDataPath, "DORVIZAUser.dat");
 			// Only the file's existence is checked. A file that exists but is locked or corrupt
 			// passes here and fails later at Open.
 			if (!System.IO.File.Exists(mpmmuserDB)) 

@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Windows.Forms;
+using Ixbeto.DORVIZA.Config;
+using Xunit;
+
+namespace DORVIZA.Tests
+{
+	/// <summary>
+	/// Backup and restore of the user data, and the first-run rules that decide how the user
+	/// database is obtained.
+	/// </summary>
+	public class BackupSettingsTests
+	{
+		public BackupSettingsTests()
+		{
+			TestData.Fresh();
+		}
+
+		[Fact]
+		public void ABackupRestoresTheDatabaseAndPageResourcesIntoAPendingFolder()
+		{
+			string resources = Settings.GetResourcesDir(100000001);
+			Directory.CreateDirectory(resources);
+			File.WriteAllText(Path.Combine(resources, "logo.gif"), "GIF");
+			Directory.CreateDirectory(Path.Combine(Settings.UserHtmlResourcesPath, "notapage"));
+			Backup backup = new Backup();
+			backup.Destination = TestData.TempFile("Saved.pmb");
+			backup.Create();
+
+			Backup restore = new Backup();
+			restore.Destination = backup.Destination;
+			restore.Restore();
+
+			Assert.Equal(File.ReadAllBytes(Settings.UserDatasourcePath), File.ReadAllBytes(Path.Combine(Settings.TempRestorePath, "Saved.dat")));
+			Assert.Equal("GIF", File.ReadAllText(Path.Combine(Settings.TempRestorePath, "100000001", "logo.gif")));
+			Assert.False(Directory.Exists(Path.Combine(Settings.TempRestorePath, "notapage")));
+		}
+
+		[Fact]
+		public void ABackupFromAnotherEditionOrNotABackupIsRefused()
+		{
+			Backup backup = new Backup();
+			Assert.Throws<InvalidOperationException>(() => backup.Create());
+			backup.Destination = TestData.TempFile("Other.pmb");
+			backup.Create();
+			Settings.TempRestorePath = "";
+			Settings.ProductEdition = ProductEdition.Standard;
+			string error = null;
+			backup.BackupError += (s, e) => error = e.Message;
+			backup.Restore();
+			Assert.Equal("This backup file was created using DORVIZA Enterprise. Only backups from DORVIZA Standard can be restored.", error);
+			Assert.Equal("", Settings.TempRestorePath);
+
+			backup.Destination = TestData.TempFile("Broken.pmb");
+			File.WriteAllText(backup.Destination, "not a zip");
+			backup.Restore();
+			Assert.Equal("An error occurred loading the backup file", error);
+		}
+
+		private static Assembly configured(bool updateCore, bool forceTemplateData)
+		{
+			AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Configured" + Guid.NewGuid().ToString("N")), AssemblyBuilderAccess.Run);
+			assembly.SetCustomAttribute(new CustomAttributeBuilder(typeof(ProductConfigAttribute).GetConstructor(new[] { typeof(bool), typeof(bool) }),
+				new object[] { updateCore, forceTemplateData }));
+			return assembly;
+		}
+
+		private static string flags(Assembly assembly)
+		{
+			bool import, copy, compress;
+			Settings.SetFirstRun(TestData.ExePath, assembly, out import, out copy, out compress);
+			return string.Format("import={0} copy={1} compress={2}", import, copy, compress);
+		}
+
+		[Fact]
+		public void FirstRunCopiesTheTemplateAdoptsAnOlderDatabaseOrForcesTheTemplate()
+		{
+			Assembly plain = typeof(TestData).Assembly;
+			File.Delete(Settings.UserDatasourcePath);
+			Assert.Equal("import=False copy=True compress=False", flags(plain));
+			Assert.Equal(Path.Combine(Path.GetDirectoryName(TestData.ExePath), "DORVIZA.dat"), Settings.DatasourcePath);
+			Assert.True(File.Exists(Settings.DatasourcePath));
+
+			Settings.CopyTemplateDB();
+			Assert.Equal("import=False copy=False compress=False", flags(plain));
+			Assert.Equal("import=False copy=True compress=False", flags(configured(false, true)));
+
+			// A database left by an older version is moved in, and imported when the core updates.
+			string older = Path.Combine(Directory.GetParent(Application.LocalUserAppDataPath).FullName, "0.9");
+			Directory.CreateDirectory(older);
+			File.Move(Settings.UserDatasourcePath, Path.Combine(older, "DORVIZAUser.dat"));
+			Assert.Equal("import=False copy=False compress=True", flags(plain));
+			Assert.False(File.Exists(Path.Combine(older, "DORVIZAUser.dat")));
+
+			File.Move(Settings.UserDatasourcePath, Path.Combine(older, "DORVIZAUser.dat"));
+			Assert.Equal("import=True copy=False compress=True", flags(configured(true, false)));
+			Directory.Delete(older, true);
+			File.Delete(Settings.UserDatasourcePath);
+			Assert.Equal("import=False copy=True compress=False", flags(configured(true, false)));
+		}
+
+		[Fact]
+		public void TheHomePageIsKeptForEachEditionAndUnknownSharesEducations()
+		{
+			Settings.ProductEdition = ProductEdition.Unknown;
+			Settings.HomeDocumentID = 100000003;
+			Assert.Equal(100000003, Settings.HomeDocumentID);
+			Settings.ProductEdition = ProductEdition.Education;
+			Assert.Equal(100000003, Settings.HomeDocumentID);
+			Settings.ProductEdition = ProductEdition.Professional;
+			Assert.Equal(100000217, Settings.HomeDocumentID);
+			Settings.ProductEdition = ProductEdition.Unknown;
+			Settings.HomeDocumentID = 100000001;
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using System.IO;
+using System.Text;
+using Ixbeto.DORVIZA;
+using Ixbeto.DORVIZA.Config;
+using Ixbeto.DORVIZA.Data;
+using Xunit;
+
+namespace DORVIZA.Tests
+{
+	/// <summary>
+	/// Importing methodologies from another database file, merging core content, exporting a page
+	/// and updating a database from an older version.
+	/// </summary>
+	public class ImportExportTests
+	{
+		public ImportExportTests()
+		{
+			TestData.Fresh();
+		}
+
+		private static Document find(int methodologyID, string name)
+		{
+			foreach (DocumentBase d in DocumentController.ListForMethodology(methodologyID, true))
+				if (d.Name == name)
+					return DocumentController.GetDocument(d.ID);
+			return null;
+		}
+
+		[Fact]
+		public void MethodologiesImportFromAnotherFileWithTheirTreeLinksTermsAndRelatedPages()
+		{
+			string source = TestData.TempFile("Other.dat");
+			File.Copy(Settings.DatasourcePath, source);
+			MethodologyCollection available = MethodologyController.ListFromExternalSource(source);
+			Assert.Equal(2, available.Count);
+			MethodologyCollection chosen = new MethodologyCollection();
+			chosen.Add(available[0]);
+
+			MethodologyController.ImportMethodologies(chosen, source, Settings.UserDatasourcePath, Settings.UserHtmlResourcesPath, Settings.UserHtmlResourcesPath);
+
+			Assert.Equal(Settings.Datasource, Access.ConnectionString);
+			Assert.Equal(3, MethodologyController.ListAll(true).Count);
+			MethodologyCollection all = MethodologyController.ListAll(true);
+			int newID = all[0].ID == 25 ? all[1].ID : all[0].ID;
+			Assert.Equal("DORVIZA Methodology", MethodologyController.GetMethodology(newID, true).Name);
+			Document welcome = find(newID, "Starting Off");
+			Document lifecycle = find(newID, "Project Lifecycle");
+			Assert.Contains("href=\"" + lifecycle.ID + ".pm~\"", TestData.Html(welcome));
+			Assert.Equal(find(newID, "Roadmap").ID, welcome.ParentID);
+			Assert.Equal(new[] { lifecycle.ID }, welcome.RelatedDocumentsIDs);
+			Assert.Equal(1, IndexTermController.GetTermsForDocument(lifecycle).Count);
+			Assert.Equal(find(newID, "Roadmap").ID, MethodologyController.GetMethodology(newID, true).DocumentID);
+		}
+
+		[Fact]
+		public void MergingCoreContentReplacesTheCoreMethodologiesAndKeepsTheDefaultsValid()
+		{
+			Methodology mine = MethodologyController.CreateMethodology("Mine", "");
+			MethodologyController.MergeMethodologyContent();
+
+			Assert.Null(MethodologyController.GetMethodology(25, true));
+			MethodologyCollection core = MethodologyController.ListCoreMethodologies(true);
+			Assert.Equal(2, core.Count);
+			Assert.NotNull(MethodologyController.GetMethodology(Settings.DefaultMethodologyID, true));
+			Assert.NotNull(MethodologyController.GetMethodology(Settings.SystemMethodologyID, true));
+			Assert.Equal("Mine", MethodologyController.ListNoneCoreMethodologies(true)[0].Name);
+			Assert.NotNull(find(core[1].ID, "Project Initiation"));
+		}
+
+		[Fact]
+		public void APageIsExportedWithoutItsLinksOrItsStoredExportFile()
+		{
+			// Pages sit in a layout table whose outer cells hold navigation.
+			Document lifecycle = DocumentController.GetDocument(100000002);
+			lifecycle.Content = Encoding.UTF8.GetBytes("<table><tr><td>nav</td><td><p>Go to <a href=\"100000005.pm~\">Project Initiation</a></p>" +
+				"<table><tr><td><img src=\"up-link.gif\"></td></tr></table></td><td>side</td></tr></table>");
+			DocumentController.SaveDocument(lifecycle);
+			string path = TestData.TempFile("100000002.htm");
+			DocumentController.ExportDocument(DocumentController.GetDocument(100000002), path);
+			Assert.Equal("<p>Go to Project Initiation</p></table>", File.ReadAllText(path));
+
+			Document examples = DocumentController.GetDocument(100000004);
+			DocumentController.SaveExportContent(examples, Encoding.UTF8.GetBytes("stored file"), ".doc");
+			DocumentController.ExportDocument(DocumentController.GetDocument(100000004), path);
+			Assert.Equal("stored file", File.ReadAllText(path));
+			Assert.Equal("doc", DocumentController.GetDocument(100000004).ExportedFileExt);
+		}
+
+		[Fact]
+		public void AnOlderDatabaseIsUpdatedToTheCurrentVersion()
+		{
+			Access.ExecuteNonQuery("DROP TABLE DatabaseVersion");
+			Access.ExecuteNonQuery("ALTER TABLE Methodology DROP COLUMN DocumentID");
+			Assert.Equal(0, Access.GetDatabaseVersion(true));
+			Assert.True(DatabaseUpdateController.IsDatabaseUpdateRequired(true));
+
+			DatabaseUpdateController.UpdateDatabase(true);
+
+			Assert.False(DatabaseUpdateController.IsDatabaseUpdateRequired(true));
+			Methodology m = MethodologyController.GetMethodology(25, true);
+			Document home = DocumentController.GetDocument(m.DocumentID);
+			Assert.Equal("DORVIZA Methodology home page", home.Name);
+			Assert.Equal(home.ID, DocumentController.GetDocument(100000217).ParentID);
+			Assert.Equal(-1, MethodologyController.GetMethodology(20, true).DocumentID);
+			Assert.Equal("", Settings.HiddenMethodologies);
+		}
+	}
+}
