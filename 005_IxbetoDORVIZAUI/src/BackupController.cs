@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using Ixbeto.DORVIZA.Data;
+using Elrora.Licensing.UI;
 
 namespace Ixbeto.DORVIZA.UI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using Ixbeto.DORVIZA.Data;
-using Ixbeto.DORVIZA.BusinessObjects;
 using Ixbeto.DORVIZA.Config;
 
 namespace Ixbeto.DORVIZA.UI

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using MSHTML;
 using Microsoft.Office.Interop;
 using Microsoft.Office.Interop.Word;
 using SHDocVw;

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Ixbeto.DORVIZA.Data;
 using System.Web;
 using Qios.DevSuite.Components;
-using Qios.DevSuite.Components.Docking;
 using Ixbeto.DORVIZA.UI;
 
 namespace Ixbeto.DORVIZA.UI

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Web;
-using Ixbeto.DORVIZA.Shared;
 using Ixbeto.DORVIZA.Data;
 
 namespace Ixbeto.DORVIZA.UI

@@ -4,6 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Ixbeto.DORVIZA.Data;
+using Elrora.Licensing.UI;
 using System.IO;
 using Ixbeto.DORVIZA.Config;
 using Word = Microsoft.Office.Interop.Word;

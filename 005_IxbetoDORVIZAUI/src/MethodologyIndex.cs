@@ -5,7 +5,6 @@ namespace Ixbeto.DORVIZA.UI
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using Ixbeto.DORVIZA.Data;
-	using Ixbeto.DORVIZA.Business;
 
 
 	/// <summary>
