@@ -8,6 +8,7 @@ namespace Ixbeto.DORVIZA
     public enum ContentType
     {
         Unknown = -1,
+        NotSpecified = 0,
         Template = 1,
         CaseStudy = 2,
         Workflow = 3,
@@ -18,6 +19,10 @@ namespace Ixbeto.DORVIZA
         Help = 8,
         TrialPlaceholder = 9,
         Tutorial = 10,
-        CustomTab = 11
+        CustomTab = 11,
+        All = 12,
+        Standards = 13,
+        Document = 14,
+        doc = 15
     }
 }

@@ -529,6 +529,34 @@ namespace Ixbeto.DORVIZA
 		}
 
 		/// <summary>
+		/// Returns true when a sibling comes before this document.
+		/// </summary>
+		public bool CanMoveUp()
+		{
+			return countSiblings("<") > 0;
+		}
+
+		/// <summary>
+		/// Returns true when a sibling comes after this document.
+		/// </summary>
+		public bool CanMoveDown()
+		{
+			return countSiblings(">") > 0;
+		}
+
+		// Siblings share the parent, or for top level documents the methodology.
+		private int countSiblings(string sign)
+		{
+			ArrayList list = new ArrayList();
+			list.Add(Access.CreateParameter("@Sequence", _sequence));
+			list.Add(Access.CreateParameter("@ID", _id));
+			list.Add(Access.CreateParameter("@Parent", _parentID == -1 ? _methodologyID : _parentID));
+			string sql = "SELECT COUNT(*) FROM Document WHERE Sequence " + sign + " ? AND ID <> ? AND " +
+				(_parentID == -1 ? "ParentID IS NULL AND MethodologyID = ?" : "ParentID = ?");
+			return Convert.ToInt32(Access.ExecuteScalar(sql, (IDataParameter[])list.ToArray(typeof(IDataParameter)), _isFromUserDB));
+		}
+
+		/// <summary>
 		/// Gets the next available sequence or rank for this document's children.
 		/// </summary>
 		/// <returns></returns>

@@ -562,22 +562,13 @@ namespace Ixbeto.DORVIZA
                 }
 
                 string[] parts = new string[count + 1];
-                // A single separator is assumed to sit at the end. For example, "a~|" gives ["a",
-                // null], and the text after it is dropped.
-                if (count == 1)
-                {
-                    parts[0] = originalString.Substring(0, originalString.Length - lenSplit);
-                }
-                else
-                {
-                    count--;
-                    parts[0] = originalString.Substring(0, sepPos[0]);
-                    for (int i = 0; i < count; i++)
-                        parts[i + 1] = originalString.Substring(sepPos[i] + lenSplit, sepPos[i + 1] - sepPos[i] - lenSplit);
+                count--;
+                parts[0] = originalString.Substring(0, sepPos[0]);
+                for (int i = 0; i < count; i++)
+                    parts[i + 1] = originalString.Substring(sepPos[i] + lenSplit, sepPos[i + 1] - sepPos[i] - lenSplit);
 
-                    // The last part is the text after the final separator and may be empty.
-                    parts[count + 1] = originalString.Substring(sepPos[count] + lenSplit);
-                }
+                // The last part is the text after the final separator and may be empty.
+                parts[count + 1] = originalString.Substring(sepPos[count] + lenSplit);
 
                 return parts;
             }

@@ -38,6 +38,11 @@ namespace Ixbeto.DORVIZA.Config
         /// <summary>
         /// Editing.
         /// </summary>
-        Edit = 6
+        Edit = 6,
+
+        /// <summary>
+        /// Exporting more than a trial allows.
+        /// </summary>
+        EXCEED_EXPORT = 7
     }
 }

@@ -13,7 +13,7 @@ using SHDocVw;
 using Ixbeto.DORVIZA.UI.HTMLEditor;
 using Ixbeto.DORVIZA.Config;
 using Ixbeto.DORVIZA.Data;
-using Utils = Ixbeto.DORVIZA.Utils.Utilities;
+using Utils = Ixbeto.DORVIZA.Utilities;
 using DB = HtmlAgilityPack;
 
 namespace Ixbeto.DORVIZA.UI
@@ -258,8 +258,8 @@ namespace Ixbeto.DORVIZA.UI
 			this.cvHTMLReadOnly.Size = new System.Drawing.Size(616, 512);
 			this.cvHTMLReadOnly.TabIndex = 3;
 			this.cvHTMLReadOnly.TrialContent = null;
-			this.cvHTMLReadOnly.OpenInNewTabSelected += new Ixbeto.DORVIZA.UI.ContentOpenNewTabEventHandler(this.cvHTMLReadOnly_OpenInNewTabSelected);
-			this.cvHTMLReadOnly.ContentSelected += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler(this.cvHTMLReadOnly_ContentSelected);
+			this.cvHTMLReadOnly.OpenInNewTabSelected += new Ixbeto.DORVIZA.ContentOpenNewTabEventHandler(this.cvHTMLReadOnly_OpenInNewTabSelected);
+			this.cvHTMLReadOnly.ContentSelected += new Ixbeto.DORVIZA.ContentSelectedEventHandler(this.cvHTMLReadOnly_ContentSelected);
 			// 
 			// fdHtml
 			// 
@@ -573,6 +573,9 @@ namespace Ixbeto.DORVIZA.UI
 			if (winWord.Visible && doc.ID == _loadedDoc.ID)
 				return;
 
+			// Changes in the editor belong to the page loaded now, so they are checked before it
+			// is replaced.
+			CheckCurrentDocumentForChanges();
 			_loadedDoc = doc;
             DoEdit();
 		}
@@ -580,7 +583,6 @@ namespace Ixbeto.DORVIZA.UI
 		/*============================================================================*/
 		private void DoEdit()
 		{
-			CheckCurrentDocumentForChanges();			
 
 			_editing = true;
 			if(_loadedDoc.HasExportContent && isOfficeEditorAvailable())

@@ -167,7 +167,7 @@ namespace Ixbeto.DORVIZA.UI {
 		/// Raised by MergeMethodologyContent. ProgressPercent is a fraction that maps onto the
 		/// default 0 to 100 bar range, so 0.42 becomes 42.
 		/// </summary>
-		private void MethodologyController_ImportProgess(object sender, Ixbeto.DORVIZA.UI.ImportProgressEventArgs e) {
+		private void MethodologyController_ImportProgess(object sender, Ixbeto.DORVIZA.ImportProgressEventArgs e) {
 			this.StatusMessage = e.Status;
 			// Convert.ToInt32 rounds to nearest rather than truncating. ProgressBar.Value throws
 			// if the result falls outside Minimum..Maximum.

@@ -322,15 +322,17 @@ namespace Ixbeto.DORVIZA.UI
                 string[] _recentPages = Utilities.SplitByString(DORVIZA.Config.Settings.UserRecentPages, "~~||");
 
                 //menu item is in format 'doc/meth/methName/docName~'
-                foreach (string menuItem in _recentPages)
+                // The list is saved newest first and every insert goes to index 0, so it is
+                // replayed from the oldest.
+                for (int i = _recentPages.Length - 1; i >= 0; i--)
                 {
+                    string menuItem = _recentPages[i];
                     if ((menuItem != null) && (menuItem != ""))
                     {
                         string[] itemParts = Utilities.SplitByString(menuItem, "~|");
 
-                        // Each record goes through CreateRecentPagesMenuItem. Every insert happens
-                        // at index 0 and trims to HistoryPageCount, and every insert renumbers the
-                        // titles.
+                        // Each record goes through CreateRecentPagesMenuItem, which trims to
+                        // HistoryPageCount and renumbers the titles.
                         CreateRecentPagesMenuItem(int.Parse(itemParts[0]), int.Parse(itemParts[1]), itemParts[2], itemParts[3]);
                     }
                 }
@@ -467,7 +469,7 @@ namespace Ixbeto.DORVIZA.UI
                 if (theItem is DORVIZAMenuItemEx)
                 {
                     if (theItem.MenuItems.Count > 0)
-                        RemoveDocumentFromMenu(theItem, methID);
+                        RemoveMethodologyFromMenu(theItem, methID);
 
                     if (((DORVIZAMenuItemEx)theItem).MethodologyID == methID)
                         mainMenuItem.MenuItems.Remove(theItem);

@@ -447,7 +447,7 @@ namespace Ixbeto.DORVIZA.UI
             _updateRequired = true;
 
             AsyncCallback callback = new AsyncCallback(afterDelete);
-            DeleteMethodologyAsyncDelegate asyncDelegate = new DeleteMethodologyAsyncDelegate(MethodologyController.DeleteMethodology);
+            ShowProgress.DeleteMethodologyAsyncDelegate asyncDelegate = new ShowProgress.DeleteMethodologyAsyncDelegate(MethodologyController.DeleteMethodology);
 
             // This blocks closing the window until afterDelete clears it.
             _inProcess = true;
@@ -475,7 +475,7 @@ namespace Ixbeto.DORVIZA.UI
                 // The cast works because Delegate.BeginInvoke hands the callback an AsyncResult
                 // whose AsyncDelegate is the delegate that was started.
                 AsyncResult result = (AsyncResult)ar;
-                CreateMethodologyDelegate del = (CreateMethodologyDelegate)result.AsyncDelegate;
+                ShowProgress.CreateMethodologyDelegate del = (ShowProgress.CreateMethodologyDelegate)result.AsyncDelegate;
                 Methodology m = (Methodology)del.EndInvoke(ar);
 
                 bindMethListDelegate bindAfter = new bindMethListDelegate(bindMethList);
@@ -514,7 +514,7 @@ namespace Ixbeto.DORVIZA.UI
             try
             {
                 AsyncResult result = (AsyncResult)ar;
-                DeleteMethodologyAsyncDelegate del = (DeleteMethodologyAsyncDelegate)result.AsyncDelegate;
+                ShowProgress.DeleteMethodologyAsyncDelegate del = (ShowProgress.DeleteMethodologyAsyncDelegate)result.AsyncDelegate;
                 del.EndInvoke(ar);
 
                 bindMethListDelegate bindAfter = new bindMethListDelegate(bindMethList);
@@ -601,7 +601,7 @@ namespace Ixbeto.DORVIZA.UI
             this._inProcess = true;
 
             AsyncCallback callback = new AsyncCallback(afterProcess);
-            CreateMethodologyDelegate asyncDelegate = new CreateMethodologyDelegate(MethodologyController.CreateMethodology);
+            ShowProgress.CreateMethodologyDelegate asyncDelegate = new ShowProgress.CreateMethodologyDelegate(MethodologyController.CreateMethodology);
             asyncDelegate.BeginInvoke(name, m.Description, (int)this.lbMeths.SelectedValue, callback, null);
         }
         #endregion

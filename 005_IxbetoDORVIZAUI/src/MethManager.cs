@@ -75,7 +75,7 @@ namespace Ixbeto.DORVIZA.UI
             InitializeComponent();
             // Subscribes to a static event, so this form's progress bar reacts to every page the
             // controller processes while the form is alive.
-            DocumentController.PageProcessed += new PageProcessedEventHandler(DocumentController_PageProcessed);
+            DocumentController.Progress += new PageProcessedEventHandler(DocumentController_PageProcessed);
         }
 
         #region Toggle Methods
@@ -660,7 +660,7 @@ namespace Ixbeto.DORVIZA.UI
 				}
 				else
 				{
-					retDoc = DocumentController.CopyDocument(source, _selOtherMeth.ID, _selDocType, this.chkCopyChildren.Checked, true);
+					retDoc = DocumentController.CopyDocument(source, _selMeth.ID, _selDocType, this.chkCopyChildren.Checked, true);
 				}
 				
 				if (retDoc.HasChildren() && this.chkCopyChildren.Checked)
@@ -1080,15 +1080,15 @@ namespace Ixbeto.DORVIZA.UI
             this.cTree.PagesEditable = true;
             this.cTree.Size = new System.Drawing.Size( 208, 367 );
             this.cTree.TabIndex = 2;
-            this.cTree.ContentMove += new Ixbeto.DORVIZA.UI.ContentMoveEventHandler( this.cTree_ContentMove );
-            this.cTree.ContentAdd += new Ixbeto.DORVIZA.UI.ContentMoveEventHandler( this.cTree_ContentAdd );
-            this.cTree.ContentSelected += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler( this.cTree_ContentSelected );
-            this.cTree.AddChildPage += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler( this.cTree_AddChildPage );
+            this.cTree.ContentMove += new Ixbeto.DORVIZA.ContentMoveEventHandler( this.cTree_ContentMove );
+            this.cTree.ContentAdd += new Ixbeto.DORVIZA.ContentMoveEventHandler( this.cTree_ContentAdd );
+            this.cTree.ContentSelected += new Ixbeto.DORVIZA.ContentSelectedEventHandler( this.cTree_ContentSelected );
+            this.cTree.AddChildPage += new Ixbeto.DORVIZA.ContentSelectedEventHandler( this.cTree_AddChildPage );
             this.cTree.ContentChanged += new System.EventHandler( this.cTree_ContentChanged );
             this.cTree.ContentLoaded += new System.EventHandler( this.cTree_ContentLoaded );
-            this.cTree.AddPage += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler( this.cTree_AddPage );
-            this.cTree.EditPage += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler( this.cTree_EditPage );
-            this.cTree.DeletePage += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler( this.cTree_DeletePage );
+            this.cTree.AddPage += new Ixbeto.DORVIZA.ContentSelectedEventHandler( this.cTree_AddPage );
+            this.cTree.EditPage += new Ixbeto.DORVIZA.ContentSelectedEventHandler( this.cTree_EditPage );
+            this.cTree.DeletePage += new Ixbeto.DORVIZA.ContentSelectedEventHandler( this.cTree_DeletePage );
             // 
             // cbCurrentDocType
             // 
@@ -1171,7 +1171,7 @@ namespace Ixbeto.DORVIZA.UI
             this.cTargetTree.PagesEditable = false;
             this.cTargetTree.Size = new System.Drawing.Size( 208, 320 );
             this.cTargetTree.TabIndex = 2;
-            this.cTargetTree.ContentSelected += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler( this.cTargetTree_ContentSelected );
+            this.cTargetTree.ContentSelected += new Ixbeto.DORVIZA.ContentSelectedEventHandler( this.cTargetTree_ContentSelected );
             this.cTargetTree.ContentLoaded += new System.EventHandler( this.cTargetTree_ContentLoaded );
             // 
             // cbOtherMeths
@@ -1575,7 +1575,7 @@ namespace Ixbeto.DORVIZA.UI
 		/// Raised when a page is dropped from the other tree onto this one; DoCopy picks copy or
 		/// move.
 		/// </summary>
-		private void cTree_ContentAdd(object sender, Ixbeto.DORVIZA.UI.ContentMoveEventArgs e)
+		private void cTree_ContentAdd(object sender, Ixbeto.DORVIZA.ContentMoveEventArgs e)
 		{
 			this.Cursor = Cursors.WaitCursor;
 			cTree.Cursor = Cursors.WaitCursor;

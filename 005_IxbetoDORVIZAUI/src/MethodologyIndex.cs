@@ -71,7 +71,7 @@ namespace Ixbeto.DORVIZA.UI
 			this.methIndex.Name = "methIndex";
 			this.methIndex.Size = new System.Drawing.Size(360, 520);
 			this.methIndex.TabIndex = 0;
-			this.methIndex.ContentSelected += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler(this.methIndex_ContentSelected);
+			this.methIndex.ContentSelected += new Ixbeto.DORVIZA.ContentSelectedEventHandler(this.methIndex_ContentSelected);
 			// 
 			// MethodologyIndex
 			// 
@@ -91,7 +91,7 @@ namespace Ixbeto.DORVIZA.UI
 		/// <summary>
 		/// Setting DialogResult to OK ends a modal dialog, so the selected content is stored first.
 		/// </summary>
-		private void methIndex_ContentSelected(Ixbeto.DORVIZA.UI.ContentSelectedEventArgs e)
+		private void methIndex_ContentSelected(Ixbeto.DORVIZA.ContentSelectedEventArgs e)
 		{
 			_document = e.Content;
 			this.DialogResult = DialogResult.OK;

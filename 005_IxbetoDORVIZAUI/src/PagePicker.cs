@@ -108,7 +108,7 @@ namespace Ixbeto.DORVIZA.UI
 			this.cTree.PagesEditable = false;
 			this.cTree.Size = new System.Drawing.Size(208, 288);
 			this.cTree.TabIndex = 1;
-			this.cTree.ContentSelected += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler(this.cTree_ContentSelected);
+			this.cTree.ContentSelected += new Ixbeto.DORVIZA.ContentSelectedEventHandler(this.cTree_ContentSelected);
 			// 
 			// PagePicker
 			// 

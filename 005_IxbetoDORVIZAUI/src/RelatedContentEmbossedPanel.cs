@@ -117,7 +117,7 @@ namespace Ixbeto.DORVIZA.UI
 			this.lpDocs.Name = "lpDocs";
 			this.lpDocs.Size = new System.Drawing.Size(0, 10);
 			this.lpDocs.TabIndex = 5;
-			this.lpDocs.ContentSelected += new Ixbeto.DORVIZA.UI.ContentSelectedEventHandler(this.lpDocs_ContentSelected);
+			this.lpDocs.ContentSelected += new Ixbeto.DORVIZA.ContentSelectedEventHandler(this.lpDocs_ContentSelected);
 			// 
 			// panel0LightBlue
 			// 

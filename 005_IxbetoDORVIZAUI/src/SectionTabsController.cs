@@ -247,7 +247,7 @@ namespace Ixbeto.DORVIZA.UI
             }
         }
 
-        public DORVIZAMenuItemEx(Ixbeto.DORVIZA.UI.BaseDORVIZAMenuItem baseItem)
+        public DORVIZAMenuItemEx(Ixbeto.DORVIZA.BaseDORVIZAMenuItem baseItem)
         {
             _documentID = baseItem.DocumentID;
             _documentName = baseItem.DocumentName;

@@ -179,6 +179,8 @@ namespace Ixbeto.DORVIZA.UI
 				newItems.Add(listItem);
 			}
 			MenuControllerEx.SaveFavourites(newItems);
+			// The menu is rebuilt from what was saved, so it does not write the old items back.
+			MenuControllerEx.SetUpFavouritesMenu();
 		}
 	}
 }

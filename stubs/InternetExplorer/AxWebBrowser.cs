@@ -141,7 +141,9 @@ namespace AxSHDocVw
 
 		private void load(string url)
 		{
-			DWebBrowserEvents2_BeforeNavigate2Event before = new DWebBrowserEvents2_BeforeNavigate2Event(this, url);
+			// As Internet Explorer does, a local file's address is reported as its path.
+			string reported = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
+			DWebBrowserEvents2_BeforeNavigate2Event before = new DWebBrowserEvents2_BeforeNavigate2Event(this, reported);
 			if (BeforeNavigate2 != null)
 				BeforeNavigate2(this, before);
 			if (before.cancel)

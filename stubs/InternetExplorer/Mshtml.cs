@@ -206,7 +206,10 @@ namespace mshtml
 		{
 			_document = document;
 			if (nodes != null)
-				_nodes.AddRange(new ArrayList((ICollection)nodes));
+			{
+				foreach (object node in nodes)
+					_nodes.Add(node);
+			}
 		}
 
 		public int length
