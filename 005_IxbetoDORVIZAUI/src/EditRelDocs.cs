@@ -36,9 +36,6 @@ namespace Ixbeto.DORVIZA.UI
 			Controls.Add(pagePicker);
 			lbRelated.BringToFront();
 
-			// Without a list of its own the page's stored related pages are shown.
-			if (relDocs == null && doc != null && doc.ID > -1)
-				relDocs = doc.RelatedDocumentsIDs;
 			if (relDocs != null)
 			{
 				foreach (int id in relDocs)

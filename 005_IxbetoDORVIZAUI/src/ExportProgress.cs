@@ -630,11 +630,10 @@ namespace Ixbeto.DORVIZA.UI
 							{
 								string cross = splitLine[i];
 								cross = cross.Replace("_content", "");
-								// A fragment shorter than nine characters makes Substring throw.
-								// That ends the export of all remaining methodologies through the
-								// catch in ExportMeths.
-								string type = cross.Substring(cross.Length - 9);
-								docids.Add(type);
+								// A fragment shorter than a nine-digit ID, such as the one before
+								// "<html", holds no ID.
+								if (cross.Length >= 9)
+									docids.Add(cross.Substring(cross.Length - 9));
 							}
 						}
 						line = fileReader.ReadLine();

@@ -59,7 +59,7 @@ namespace Ixbeto.DORVIZA.UI
 
 		private void related_Click(object sender, EventArgs e)
 		{
-			EditRelDocs fm = new EditRelDocs(_doc, _relDocs);
+			EditRelDocs fm = new EditRelDocs(_doc, _relDocs ?? _doc.RelatedDocumentsIDs);
 			if (fm.ShowDialog(this) == DialogResult.OK)
 				_relDocs = fm.SelectedDocumentIDs;
 		}

@@ -63,6 +63,16 @@ namespace Ixbeto.DORVIZA.UI {
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			// The callbacks report to the window from the worker thread, and the work can end
+			// before the window shows: the handle is made now, and a finished work closes it once
+			// shown.
+			CreateHandle();
+			this.Shown += new EventHandler(ShowProgress_Shown);
+		}
+
+		private void ShowProgress_Shown(object sender, EventArgs e) {
+			if (_isComplete)
+				Close();
 		}
 
 		/// <summary>

@@ -21,4 +21,6 @@ namespace DORVIZA
             get { return _license; }
         }
     }
+
+    public delegate void RegistrationSuccessfulEventHandler(object sender, RegistrationEventArgs e);
 }

@@ -1,7 +1,8 @@
 // Plain stand-in for Internet Explorer's web browser control (AxSHDocVw.AxWebBrowser), a renderer
 // that can't be had here. It navigates local files and about:blank, and raises BeforeNavigate2
 // (uRL in, cancel out), NavigateComplete2 and DocumentComplete in Internet Explorer's order, from
-// the message loop after the Navigate call has returned, as the real control does. It shows the
+// the message loop after the Navigate call has returned, as the real control does; a newer
+// navigation replaces one that has not started. It shows the
 // page's text with its links, which navigate when clicked; a right click asks the client site for
 // its context menu. Printing and page setup reach a device and do nothing here.
 using System;
@@ -68,6 +69,7 @@ namespace AxSHDocVw
 		private readonly Dictionary<HtmlNode, int> _offsets = new Dictionary<HtmlNode, int>();
 		private IOleClientSite _site;
 		private HTMLDocument _document;
+		private int _navigations;
 
 		public event DWebBrowserEvents2_BeforeNavigate2EventHandler BeforeNavigate2;
 		public event DWebBrowserEvents2_NavigateComplete2EventHandler NavigateComplete2;
@@ -79,8 +81,8 @@ namespace AxSHDocVw
 			_view.AutoScroll = true;
 			_view.BackColor = Color.White;
 			_page.AutoSize = true;
-			_page.Padding = new Padding(8);
-			_page.LinkClicked += (s, e) => navigateTo(((HTMLElementClass)e.Link.LinkData).href);
+			_page.Location = new Point(8, 8);
+			_page.LinkClicked += (s, e) => navigateTo(_document.Resolve(((HTMLElementClass)e.Link.LinkData).href));
 			_page.MouseDown += page_MouseDown;
 			_view.Controls.Add(_page);
 			Controls.Add(_view);
@@ -136,11 +138,13 @@ namespace AxSHDocVw
 		{
 			if (!IsHandleCreated)
 				CreateHandle();
-			BeginInvoke(new Action<string>(load), url);
+			BeginInvoke(new Action<string, int>(load), url, ++_navigations);
 		}
 
-		private void load(string url)
+		private void load(string url, int navigation)
 		{
+			if (navigation != _navigations || IsDisposed)
+				return;
 			// As Internet Explorer does, a local file's address is reported as its path.
 			string reported = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
 			DWebBrowserEvents2_BeforeNavigate2Event before = new DWebBrowserEvents2_BeforeNavigate2Event(this, reported);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Reflection.Emit;
 using System.Windows.Forms;
 using Ixbeto.DORVIZA.Config;
 using Xunit;
@@ -60,14 +59,6 @@ namespace DORVIZA.Tests
 			Assert.Equal("An error occurred loading the backup file", error);
 		}
 
-		private static Assembly configured(bool updateCore, bool forceTemplateData)
-		{
-			AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Configured" + Guid.NewGuid().ToString("N")), AssemblyBuilderAccess.Run);
-			assembly.SetCustomAttribute(new CustomAttributeBuilder(typeof(ProductConfigAttribute).GetConstructor(new[] { typeof(bool), typeof(bool) }),
-				new object[] { updateCore, forceTemplateData }));
-			return assembly;
-		}
-
 		private static string flags(Assembly assembly)
 		{
 			bool import, copy, compress;
@@ -86,7 +77,7 @@ namespace DORVIZA.Tests
 
 			Settings.CopyTemplateDB();
 			Assert.Equal("import=False copy=False compress=False", flags(plain));
-			Assert.Equal("import=False copy=True compress=False", flags(configured(false, true)));
+			Assert.Equal("import=False copy=True compress=False", flags(TestData.Configured(false, true)));
 
 			// A database left by an older version is moved in, and imported when the core updates.
 			string older = Path.Combine(Directory.GetParent(Application.LocalUserAppDataPath).FullName, "0.9");
@@ -96,10 +87,10 @@ namespace DORVIZA.Tests
 			Assert.False(File.Exists(Path.Combine(older, "DORVIZAUser.dat")));
 
 			File.Move(Settings.UserDatasourcePath, Path.Combine(older, "DORVIZAUser.dat"));
-			Assert.Equal("import=True copy=False compress=True", flags(configured(true, false)));
+			Assert.Equal("import=True copy=False compress=True", flags(TestData.Configured(true, false)));
 			Directory.Delete(older, true);
 			File.Delete(Settings.UserDatasourcePath);
-			Assert.Equal("import=False copy=True compress=False", flags(configured(true, false)));
+			Assert.Equal("import=False copy=True compress=False", flags(TestData.Configured(true, false)));
 		}
 
 		[Fact]

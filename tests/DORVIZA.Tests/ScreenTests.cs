@@ -292,10 +292,11 @@ namespace DORVIZA.Tests
 			int i = 0;
 			foreach (mshtml.HTMLAnchorElementClass a in links)
 				hrefs[i++] = a.href;
-			Assert.EndsWith("/[[100000002,pm~]]", hrefs[0]);
-			Assert.EndsWith("/[[100000003,pm~#list]]", hrefs[1]);
+			Assert.Equal("[[100000002,pm~]]", hrefs[0]);
+			Assert.Equal("[[100000003,pm~#list]]", hrefs[1]);
 
-			object url = hrefs[1], none = null;
+			// A click follows the link from the page's folder.
+			object url = "file://" + System.IO.Path.Combine(Settings.DORVIZAAppDataPath, hrefs[1]), none = null;
 			browser.Navigate2(ref url, ref none, ref none, ref none, ref none);
 			Assert.True(Ui.Until(() => selected != null));
 			Assert.Equal(100000003, selected.ID);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using Ixbeto.DORVIZA;
 using Ixbeto.DORVIZA.Config;
@@ -40,12 +42,24 @@ namespace DORVIZA.Tests
 			if (Directory.Exists(Settings.UserHtmlResourcesPath))
 				Directory.Delete(Settings.UserHtmlResourcesPath, true);
 			Directory.CreateDirectory(Settings.UserHtmlResourcesPath);
+			Settings.CopyStylesheets(ExePath);
 			MethodologyController.ResetDatasources();
 		}
 
 		public static string Html(Document doc)
 		{
 			return Encoding.UTF8.GetString(doc.Content);
+		}
+
+		/// <summary>
+		/// An assembly that carries the given ProductConfig, as the program does.
+		/// </summary>
+		public static Assembly Configured(bool updateCore, bool forceTemplateData)
+		{
+			AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Configured" + Guid.NewGuid().ToString("N")), AssemblyBuilderAccess.Run);
+			assembly.SetCustomAttribute(new CustomAttributeBuilder(typeof(ProductConfigAttribute).GetConstructor(new[] { typeof(bool), typeof(bool) }),
+				new object[] { updateCore, forceTemplateData }));
+			return assembly;
 		}
 
 		public static string TempFile(string name)

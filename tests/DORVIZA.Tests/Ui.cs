@@ -28,21 +28,34 @@ namespace DORVIZA.Tests
 		/// </summary>
 		public static void WhenShown<T>(Action<T> answer) where T : Form
 		{
+			WhenShown(delegate(Form form) { return form is T; }, delegate(Form form) { answer((T)form); });
+		}
+
+		public static void WhenShown(Func<Form, bool> match, Action<Form> answer)
+		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 50;
 			timer.Tick += delegate
 			{
 				foreach (Form form in Application.OpenForms)
 				{
-					if (form is T && form.Visible)
+					if (form.Visible && match(form))
 					{
 						timer.Stop();
-						answer((T)form);
+						answer(form);
 						return;
 					}
 				}
 			};
 			timer.Start();
+		}
+
+		/// <summary>
+		/// Answers the next message box with the button that gives the result.
+		/// </summary>
+		public static void AnswerMessage(DialogResult result)
+		{
+			WhenShown(delegate(Form form) { return form.GetType().Name == "MessageBoxForm"; }, delegate(Form form) { form.DialogResult = result; });
 		}
 
 		public static T Get<T>(object owner, string field)

@@ -1,0 +1,371 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using DORVIZA;
+using Elrora.Licensing;
+using Ixbeto.DORVIZA;
+using Ixbeto.DORVIZA.Config;
+using Ixbeto.DORVIZA.UI;
+using Ixbeto.DORVIZA.UI.HTMLEditor;
+using Xunit;
+
+namespace DORVIZA.Tests
+{
+	/// <summary>
+	/// Each job run from the main window, behind the licence check: the test holds a licence of
+	/// its own, which no program code can make.
+	/// </summary>
+	public class MainWindowTests : IDisposable
+	{
+		private MainLayoutPro _window;
+
+		public MainWindowTests()
+		{
+			TestData.Fresh();
+			Settings.TabSaveType = Settings.TAB_SAVE_TYPE_STANDARD;
+			Settings.TabDisplay = "";
+			Settings.UserRecentPages = "";
+			Settings.UserFavourites = "";
+			Settings.HistoryPageCount = 10;
+			_window = open();
+		}
+
+		private static MainLayoutPro open()
+		{
+			MainLayoutPro window = new MainLayoutPro(new ExtendedLicense("licence key", false, "Pat Tester", "Test Works", "SN-0001"));
+			window.Show();
+			Assert.True(Ui.Until(() => ContentController.CurrentDocument() != null));
+			return window;
+		}
+
+		public void Dispose()
+		{
+			_window.Dispose();
+		}
+
+		private void click(string handler)
+		{
+			Ui.Call(_window, handler, null, EventArgs.Empty);
+		}
+
+		private static int shown()
+		{
+			return ContentController.CurrentDocument().ID;
+		}
+
+		private ContentViewer viewer()
+		{
+			return Ui.Get<ContentViewer>(Ui.Get<ContentManagerEx>(_window, "_content"), "cvHTMLReadOnly");
+		}
+
+		private void select(int docID)
+		{
+			Ui.Get<ContentTree>(_window, "_tree").ExpandToDocument(new DocumentBase(docID), true, true);
+		}
+
+		[Fact]
+		public void APagePickedInTheTreeShowsWithItsTabSummaryRelatedPagesAndRecentEntry()
+		{
+			Assert.Equal(Settings.HomeDocumentID, shown());
+			select(100000001);
+			Assert.Equal(100000001, shown());
+			Assert.Equal(100000001, SectionTabsController.GetCurrentDocumentID());
+			Assert.Equal("Where to begin", Ui.Get<AutoSizeLabel>(Ui.Get<PageInfoEmbossedPanel>(_window, "_pageInfo"), "lblSummary").Text);
+			ListPanel related = Ui.Get<ListPanel>(Ui.Get<RelatedContentEmbossedPanel>(_window, "_related"), "lpDocs");
+			Assert.Equal(1, related.Items.Count);
+			Assert.Equal("Project Lifecycle", related.Controls[0].Text);
+			Assert.Equal("1. DORVIZA Methodology - Starting Off", Ui.Get<DORVIZAMainMenuEx>(_window, "_menu").DORVIZARecentPagesMenuItem.MenuItems[0].Title);
+
+			// A middle click on a related page opens it in a tab of its own.
+			Control link = related.Controls[0];
+			Ui.Call(link, "OnMouseUp", new MouseEventArgs(MouseButtons.Middle, 1, 1, 1, 0));
+			Assert.Equal(6, Ui.Get<SectionTabs>(_window, "_tabs").Controls.Count);
+		}
+
+		[Fact]
+		public void LinksLeadToPagesAndBackForwardPreviousNextAndHomeRetraceThem()
+		{
+			select(100000001);
+			AxSHDocVw.AxWebBrowser browser = Ui.Get<AxSHDocVw.AxWebBrowser>(viewer(), "webBrowser");
+			Assert.True(Ui.Until(() => browser.PageText.Contains("Welcome to DORVIZA")));
+			object url = "file://" + Path.Combine(Settings.DORVIZAAppDataPath, "[[100000002,pm~]]"), none = null;
+			browser.Navigate2(ref url, ref none, ref none, ref none, ref none);
+			Assert.True(Ui.Until(() => shown() == 100000002));
+
+			click("buttonBar_Back");
+			Assert.Equal(100000001, shown());
+			click("buttonBar_Forward");
+			Assert.Equal(100000002, shown());
+			click("buttonBar_Next");
+			Assert.Equal(100000005, shown());
+			click("buttonBar_Previous");
+			Assert.Equal(100000002, shown());
+			click("buttonBar_Home");
+			Assert.Equal(Settings.HomeDocumentID, shown());
+		}
+
+		[Fact]
+		public void ALinkOpensInABackgroundTabAndTheLatestTabsComeBackAtTheNextStart()
+		{
+			Settings.TabSaveType = Settings.TAB_SAVE_TYPE_LATEST;
+			select(100000001);
+			AxSHDocVw.AxWebBrowser browser = Ui.Get<AxSHDocVw.AxWebBrowser>(viewer(), "webBrowser");
+			Assert.True(Ui.Until(() => browser.PageText.Contains("Welcome to DORVIZA")));
+			mshtml.HTMLDocument page = (mshtml.HTMLDocument)browser.Document;
+			foreach (mshtml.HTMLAnchorElementClass a in (mshtml.IHTMLElementCollection)page.links.tags("a"))
+				typeof(mshtml.HTMLDocument).GetProperty("activeElement").GetSetMethod(true).Invoke(page, new object[] { a });
+			Ui.Call(viewer(), "menuOpenInNewTab_Click", null, EventArgs.Empty);
+			Assert.Equal(100000001, SectionTabsController.GetCurrentDocumentID());
+
+			_window.Close();
+			Assert.Equal("Starting Off~|100000001~~||Project Lifecycle~|100000002~~||Templates~|100000003~~||Examples~|100000004~~||Roadmap~|100000217~~||Templates~|100000003",
+				Settings.TabDisplay);
+			_window = open();
+			Assert.Equal(6, Ui.Get<SectionTabs>(_window, "_tabs").Controls.Count);
+			Assert.Equal(100000001, shown());
+		}
+
+		[Fact]
+		public void AFavouriteIsAddedAndOpensItsPage()
+		{
+			select(100000004);
+			Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning done) { done.IgnoreInFuture = true; done.AcceptButton.PerformClick(); });
+			click("addToFavourites_Click");
+			Assert.True(Settings.IgnoreAddToFavouritesSuccessful);
+			Assert.Equal("100000004~|25~|Examples~|DORVIZA Methodology~~||", Settings.UserFavourites);
+			select(100000001);
+			Ui.Get<DORVIZAMainMenuEx>(_window, "_menu").DORVIZAFavouritesMenuItem.MenuItems[3].PerformClick();
+			Assert.Equal(100000004, shown());
+		}
+
+		[Fact]
+		public void APageIsCopiedAndPastedUnderAnotherAndSavedAsACopyInAnotherMethodology()
+		{
+			select(100000002);
+			click("copy_Click");
+			select(100000004);
+			click("paste_Click");
+			Assert.Equal("Project Lifecycle", ContentController.CurrentDocument().Name);
+			Assert.Equal(100000004, ContentController.CurrentDocument().ParentID);
+			Assert.Equal("Project Initiation", DocumentController.GetChildren(shown())[0].Name);
+
+			Methodology mine = MethodologyController.CreateMethodology("Mine", "");
+			select(100000003);
+			Ui.WhenShown<SaveAsDialogue>(delegate(SaveAsDialogue dialog)
+			{
+				Ui.Get<TextBox>(dialog, "txtNewName").Text = "Our Templates";
+				Ui.Get<Button>(dialog, "btnSave").PerformClick();
+			});
+			click("saveAs_Click");
+			Assert.Equal("Our Templates", ContentController.CurrentDocument().Name);
+			Assert.Equal(mine.ID, ContentController.CurrentDocument().MethodologyID);
+		}
+
+		[Fact]
+		public void APageIsEditedAndSavedAndUnsavedChangesAreOfferedBeforeAnotherPageIsEdited()
+		{
+			select(100000004);
+			click("buttonBar_Edit");
+			ContentManagerEx content = Ui.Get<ContentManagerEx>(_window, "_content");
+			HtmlEditorControl editor = Ui.Get<HtmlEditorControl>(Ui.Get<MPMMHTMLEditor>(content, "cvHTMLEditor"), "htmlEd");
+			editor.InnerHtml = "<h1>Examples</h1><p>See <a href=\"100000003.pm~\">Templates</a>.</p>";
+			Ui.Call(content, "btnSave_Click", null, EventArgs.Empty);
+			Assert.Contains("See <a href=\"100000003.pm~\">Templates</a>", TestData.Html(DocumentController.GetDocument(100000004)));
+			Assert.Equal(100000003, DocumentLinkController.ListDocumentLinks(new DocumentBase(100000004))[0].LinkedDocumentID);
+
+			click("buttonBar_Edit");
+			editor.InnerHtml = "<h1>Examples</h1><p>Changed</p>";
+			Ui.AnswerMessage(DialogResult.Yes);
+			ContentController.DoEdit(100000003);
+			Assert.Contains("<p>Changed</p>", TestData.Html(DocumentController.GetDocument(100000004)));
+			Assert.DoesNotContain("Changed", TestData.Html(DocumentController.GetDocument(100000003)));
+			Assert.Contains("Templates for each phase", editor.InnerHtml);
+		}
+
+		[Fact]
+		public void APageIsCreatedWithIndexTermsRelatedPagesAndATemplate()
+		{
+			string template = TestData.TempFile("Charter.doc");
+			File.WriteAllText(template, "charter template");
+			select(100000002);
+			Ui.WhenShown<EditPage>(delegate(EditPage edit)
+			{
+				edit.TemplateFileName = template;
+				Ui.Get<TextBox>(edit, "txtTitle").Text = "Project Charter";
+				Ui.Get<TextBox>(edit, "txtSummary").Text = "Why the project exists";
+				Ui.WhenShown<EditIndexTerms>(delegate(EditIndexTerms terms)
+				{
+					Ui.Get<ListView>(terms, "lvTerms").Items[0].Checked = true;
+					Ui.Call(terms, "btnSave_Click", null, EventArgs.Empty);
+					terms.DialogResult = DialogResult.OK;
+				});
+				Ui.Get<Button>(edit, "btnIndexTerms").PerformClick();
+				Ui.WhenShown<EditRelDocs>(delegate(EditRelDocs related)
+				{
+					Ui.Get<PagePicker>(related, "pagePicker").BindDocument(new DocumentBase(100000005));
+					Ui.Call(related, "add_Click", null, EventArgs.Empty);
+					related.AcceptButton.PerformClick();
+				});
+				Ui.Get<Button>(edit, "btnRelDocs").PerformClick();
+				Ui.Get<Button>(edit, "btnSave").PerformClick();
+			});
+			click("buttonBar_Create");
+			Document page = ContentController.CurrentDocument();
+			Assert.Equal("Project Charter", page.Name);
+			Assert.Equal(100000217, page.ParentID);
+			Assert.Equal("Lifecycle", IndexTermController.GetTermsForDocument(page)[0].Term);
+			Assert.Equal(new[] { 100000005 }, page.RelatedDocumentsIDs);
+			Assert.Equal("charter template", Encoding.UTF8.GetString(page.GetExportContent()));
+			Assert.Equal("doc", page.ExportedFileExt);
+		}
+
+		[Fact]
+		public void MethodologiesAreCreatedInManageMethodologiesAndTheirMenuEntriesGoWhenDeleted()
+		{
+			Ui.WhenShown<MethChooser>(delegate(MethChooser chooser)
+			{
+				Ui.WhenShown<MethManager>(delegate(MethManager manager)
+				{
+					Ui.Get<TextBox>(manager, "txtName").Text = "Project X";
+					Ui.Call(manager, "btnCreate_Click", null, EventArgs.Empty);
+					Ui.Call(manager, "btnSave_Click", null, EventArgs.Empty);
+				});
+				Ui.Call(chooser, "btnNew_Click", null, EventArgs.Empty);
+				chooser.Close();
+			});
+			click("manageMethodologies_Click");
+			ContentNode[] nodes = ContentTreeController.GetNodes();
+			Assert.Equal("Project X", nodes[nodes.Length - 1].Text);
+			int created = nodes[nodes.Length - 1].NodeMethodology.ID;
+			MenuControllerEx.CreateFavouritesMenuItem(nodes[nodes.Length - 1].NodeContent.ID);
+
+			Ui.WhenShown<MethChooser>(delegate(MethChooser chooser)
+			{
+				ListBox list = Ui.Get<ListBox>(chooser, "lbMeths");
+				list.SelectedIndex = list.FindStringExact("Project X");
+				Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning warning) { warning.AcceptButton.PerformClick(); });
+				Ui.Call(chooser, "btnRemove_Click", null, EventArgs.Empty);
+				Ui.Until(() => !Ui.Get<bool>(chooser, "_inProcess"));
+				chooser.Close();
+			});
+			click("manageMethodologies_Click");
+			Assert.Null(MethodologyController.GetMethodology(created, true));
+			Assert.Equal("", Settings.UserFavourites);
+			Assert.Equal(1, ContentTreeController.GetNodes().Length);
+		}
+
+		[Fact]
+		public void TheIndexOpensAPageThatCarriesATerm()
+		{
+			Ui.WhenShown<MethodologyIndex>(delegate(MethodologyIndex index)
+			{
+				DocumentIndex list = Ui.Get<DocumentIndex>(index, "methIndex");
+				Ui.Get<ListView>(list, "lvTerms").Items[0].Selected = true;
+				Ui.Get<ListView>(list, "lvDocs").Items[0].Selected = true;
+			});
+			click("methodologyIndex_Click");
+			Assert.Equal(100000005, shown());
+		}
+
+		[Fact]
+		public void TheShownMethodologiesAreExportedToAWebSiteWithANavigationTree()
+		{
+			string folder = Path.GetDirectoryName(TestData.TempFile("site"));
+			Settings.UserFileExportPath = folder;
+			Ui.WhenShown(delegate(Form form) { return form.Text.Contains("Browse"); }, delegate(Form form) { form.DialogResult = DialogResult.OK; });
+			Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning done) { done.AcceptButton.PerformClick(); });
+			click("exportToWeb_Click");
+			string site = Path.Combine(folder, "DORVIZA Methodology");
+			Assert.True(File.Exists(Path.Combine(site, "ftiens4.js")));
+			Assert.Contains("f100000217 = gFld('Roadmap', '100000217.htm')", File.ReadAllText(Path.Combine(site, "leftnav.htm")));
+			Assert.Contains("Welcome to DORVIZA", File.ReadAllText(Path.Combine(site, "100000001.htm")));
+		}
+
+		[Fact]
+		public void MethodologyDataIsImportedFromABackupFileAndCoreContentIsUpdated()
+		{
+			Methodology shared = MethodologyController.CreateMethodology("Shared Methods", "From another team");
+			Backup backup = new Backup();
+			backup.Destination = TestData.TempFile("Team.pmb");
+			backup.Create();
+			MethodologyController.DeleteMethodology(shared.ID, true);
+
+			Ui.WhenShown<ImportMethData>(delegate(ImportMethData import)
+			{
+				Ui.Get<TextBox>(import, "txtDataFile").Text = backup.Destination;
+				typeof(ImportMethData).GetField("_zipLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(import, backup.Destination);
+				Ui.Call(import, "loadMeths", backup.Destination);
+				ListView list = Ui.Get<ListView>(import, "lvMeths");
+				Ui.Until(() => list.Items.Count > 0);
+				foreach (ListViewItem item in list.Items)
+					item.Checked = item.Text == "Shared Methods";
+				Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning done) { done.AcceptButton.PerformClick(); import.Close(); });
+				Ui.Call(import, "btnImport_Click", null, EventArgs.Empty);
+			});
+			click("importData_Click");
+			ContentNode[] nodes = ContentTreeController.GetNodes();
+			Assert.Equal("Shared Methods", nodes[nodes.Length - 1].Text);
+
+			click("updateContent_Click");
+			Assert.Null(MethodologyController.GetMethodology(25, true));
+			Assert.Equal(3, ContentTreeController.GetNodes().Length);
+		}
+
+		[Fact]
+		public void ABackupIsRestoredAtTheNextStart()
+		{
+			BackupProgress backup = new BackupProgress(BackupOperation.Backup, TestData.TempFile("Before.pmb"));
+			Assert.Equal(DialogResult.OK, backup.ShowDialog());
+			DocumentController.DeleteDocument(new DocumentBase(100000004));
+
+			BackupProgress restore = new BackupProgress(BackupOperation.Restore, Ui.Get<Backup>(backup, "_backup").Destination);
+			Assert.Equal(DialogResult.OK, restore.ShowDialog());
+			Assert.False(DocumentController.DocumentExists(100000004, true));
+			App.ApplyPendingRestore();
+			Assert.True(DocumentController.DocumentExists(100000004, true));
+			Assert.Equal("", Settings.TempRestorePath);
+		}
+
+		[Fact]
+		public void TheOptionsHideMethodologiesAndTheAboutBoxShowsTheLicenceWhoseRegistrationIsRefused()
+		{
+			MethodologyController.CreateMethodology("Mine", "");
+			ContentTreeController.RefreshContentTree();
+			Assert.Equal(2, ContentTreeController.GetNodes().Length);
+			Ui.WhenShown<ShowSettings>(delegate(ShowSettings settings)
+			{
+				Ui.WhenShown<HideMethodologies>(delegate(HideMethodologies hide)
+				{
+					Ui.Get<CheckedListBox>(hide, "lbMeths").SetItemChecked(1, false);
+					hide.AcceptButton.PerformClick();
+				});
+				Ui.Call(settings, "btnMathManager_Click", null, EventArgs.Empty);
+				Ui.Get<TrackBar>(settings, "spinHistory").Value = 3;
+				Ui.Call(settings, "btnClose_Click", null, EventArgs.Empty);
+			});
+			click("buttonBar_Settings");
+			Assert.Equal("DORVIZA Methodology", ContentTreeController.GetNodes()[0].Text);
+			Assert.Equal(1, ContentTreeController.GetNodes().Length);
+			Assert.Equal(3, Settings.HistoryPageCount);
+
+			Ui.WhenShown<ShowSettings>(delegate(ShowSettings about)
+			{
+				Assert.Equal("Pat Tester" + Environment.NewLine + "Test Works", Ui.Get<Label>(about, "lblRegInfo").Text);
+				Assert.Equal("SN-0001", Ui.Get<Label>(about, "lblSerialNumber").Text);
+				Ui.Call(about, "btnRegister_Click", null, EventArgs.Empty);
+				Assert.Equal("SN-0001", Ui.Get<Label>(about, "lblSerialNumber").Text);
+				about.Close();
+			});
+			click("about_Click");
+		}
+
+		[Fact]
+		public void ThePageIsPrintedAndItsPageSetupShownOnTheStandInDevice()
+		{
+			Assert.True(Ui.Get<DORVIZAMainMenuEx>(_window, "_menu").MPMMMPrintMenuItem.Enabled);
+			click("print_Click");
+			click("pageSetup_Click");
+		}
+	}
+}
