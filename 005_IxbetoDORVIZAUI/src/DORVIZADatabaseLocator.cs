@@ -155,14 +155,14 @@ namespace Ixbeto.DORVIZA.UI{
 		/// </summary>
 		private void btnOK_Click(object sender, System.EventArgs e)
 		{
-			//validate the directory chosen - should contain the mpmmuser.dat file
+			//validate the directory chosen - should contain the DORVIZAUser.dat file
 			if (txtDatabaseLocation.Text != "")
 			{			
 				int iLocated;
 				// A case-insensitive match anywhere in the text means a file was given, so only
 				// its folder is kept: "C:\Data\DORVIZAUser.dat" gives "C:\Data". Any other text is
 				// taken as the folder; empty text gives an empty path.
-				iLocated = txtDatabaseLocation.Text.ToLower().IndexOf("mpmmuser.dat");
+				iLocated = txtDatabaseLocation.Text.ToLower().IndexOf("dorvizauser.dat");
 				if (iLocated != -1)
 				{
 				path = Path.GetDirectoryName(txtDatabaseLocation.Text);

@@ -112,5 +112,32 @@ namespace DORVIZA.Tests
 			run.WaitForExit();
 			Assert.Equal("Internet Explorer (stand-in) shows http://www.productsite.example/", output.Trim());
 		}
+
+		[Fact]
+		public void AClientInstallFindsTheSharedDatabaseChosenByItsFile()
+		{
+			string shared = Path.GetDirectoryName(TestData.TempFile("DORVIZAUser.dat"));
+			File.Copy(Settings.DatasourcePath, Path.Combine(shared, "DORVIZAUser.dat"));
+			string marker = Path.Combine(Path.GetDirectoryName(TestData.ExePath), "DORVIZAClient.dll");
+			string local = Settings.DORVIZAAppDataPath;
+			File.WriteAllText(marker, "");
+			try
+			{
+				Ui.WhenShown<DORVIZADatabaseLocator>(delegate(DORVIZADatabaseLocator locator)
+				{
+					Ui.Get<TextBox>(locator, "txtDatabaseLocation").Text = Path.Combine(shared, "DORVIZAUser.dat");
+					Ui.Get<Button>(locator, "btnOK").PerformClick();
+				});
+				App.PrepareData(TestData.ExePath, typeof(TestData).Assembly);
+			}
+			finally
+			{
+				File.Delete(marker);
+			}
+			Assert.Equal(Path.Combine(shared, "DORVIZAUser.dat"), Settings.UserDatasourcePath);
+			Assert.Equal(shared, Settings.DORVIZAAppDataPath);
+			Assert.True(DocumentController.DocumentExists(100000001, true));
+			Settings.SetUpBasePath(local);
+		}
 	}
 }
