@@ -32,7 +32,6 @@ namespace Ixbeto.DORVIZA.UI
 		{
 			public DORVIZATabButton Button;
 			public int DocumentID;
-			public string Caption;
 		}
 
 		public bool IsBlankTabDisplayed
@@ -51,7 +50,6 @@ namespace Ixbeto.DORVIZA.UI
 				_current = AddTab(caption, docID, false);
 			Tab tab = (Tab)_tabs[_current];
 			tab.DocumentID = docID;
-			tab.Caption = caption;
 			tab.Button.Caption = caption;
 		}
 
@@ -65,7 +63,6 @@ namespace Ixbeto.DORVIZA.UI
 		{
 			Tab tab = new Tab();
 			tab.DocumentID = docID;
-			tab.Caption = caption;
 			tab.Button = new DORVIZATabButton(true);
 			tab.Button.Caption = caption;
 			tab.Button.IsContextMenuVisible = true;
@@ -107,7 +104,6 @@ namespace Ixbeto.DORVIZA.UI
 			{
 				if (tab.DocumentID == documentID)
 				{
-					tab.Caption = newName;
 					tab.Button.Caption = newName;
 				}
 			}
@@ -126,7 +122,7 @@ namespace Ixbeto.DORVIZA.UI
 					continue;
 				if (sb.Length > 0)
 					sb.Append(Utilities.EntryDivider);
-				sb.Append(tab.Caption).Append(Utilities.FieldDivider).Append(tab.DocumentID);
+				sb.Append(tab.Button.Caption).Append(Utilities.FieldDivider).Append(tab.DocumentID);
 			}
 			Settings.TabDisplay = sb.ToString();
 		}
