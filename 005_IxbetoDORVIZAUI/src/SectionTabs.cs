@@ -32,6 +32,7 @@ namespace Ixbeto.DORVIZA.UI
 		{
 			public DORVIZATabButton Button;
 			public int DocumentID;
+			public string Caption;
 		}
 
 		public bool IsBlankTabDisplayed
@@ -50,6 +51,7 @@ namespace Ixbeto.DORVIZA.UI
 				_current = AddTab(caption, docID, false);
 			Tab tab = (Tab)_tabs[_current];
 			tab.DocumentID = docID;
+			tab.Caption = caption;
 			tab.Button.Caption = caption;
 		}
 
@@ -63,6 +65,7 @@ namespace Ixbeto.DORVIZA.UI
 		{
 			Tab tab = new Tab();
 			tab.DocumentID = docID;
+			tab.Caption = caption;
 			tab.Button = new DORVIZATabButton(true);
 			tab.Button.Caption = caption;
 			tab.Button.IsContextMenuVisible = true;
@@ -104,6 +107,7 @@ namespace Ixbeto.DORVIZA.UI
 			{
 				if (tab.DocumentID == documentID)
 				{
+					tab.Caption = newName;
 					tab.Button.Caption = newName;
 				}
 			}
@@ -122,7 +126,7 @@ namespace Ixbeto.DORVIZA.UI
 					continue;
 				if (sb.Length > 0)
 					sb.Append(Utilities.EntryDivider);
-				sb.Append(tab.Button.Caption).Append(Utilities.FieldDivider).Append(tab.DocumentID);
+				sb.Append(tab.Caption).Append(Utilities.FieldDivider).Append(tab.DocumentID);
 			}
 			Settings.TabDisplay = sb.ToString();
 		}
