@@ -64,7 +64,8 @@ namespace Ixbeto.DORVIZA.Config
 			}
 			catch (Exception) 
 			{
-				// Any WMI failure yields an empty string, which IsW98 treats as Windows 98.
+				// Any WMI failure yields an empty string, which IsW98 treats as Windows 98 on that
+				// platform.
 				return "";
 			}
 		}
@@ -119,10 +120,10 @@ namespace Ixbeto.DORVIZA.Config
 		/// <returns></returns>
 		public static bool IsW98()
 		{
-			// An empty name, from a failed query or no instances, is deliberately counted as
-			// Windows 98.
+			// An empty name, from a failed query or no instances, is counted as Windows 98 on the
+			// Windows 9x platform only.
 			return (GetOperatingSystem().ToLower().IndexOf("windows 98") > -1 ||
-				GetOperatingSystem().ToLower() == "");
+				(GetOperatingSystem().ToLower() == "" && Environment.OSVersion.Platform == PlatformID.Win32Windows));
 		}
 
 		public static bool IsWME()

@@ -309,13 +309,15 @@ namespace Ixbeto.DORVIZA.UI
 			ContentNode node = findNode(Nodes, doc.ID);
 			if (node == null)
 				return;
+			// Opening the branch may collapse another and move the selection: that is not raised.
+			_raiseSelected = false;
 			node.EnsureVisible();
 			if (select)
 			{
 				_raiseSelected = raiseSelected;
 				SelectedNode = node;
-				_raiseSelected = true;
 			}
+			_raiseSelected = true;
 		}
 
 		public void SelectFirst()

@@ -15,6 +15,7 @@ namespace Ixbeto.DORVIZA.UI
 	{
 		private const int BLANK_DOCUMENT_ID = -999;
 		private const int TAB_WIDTH = 140;
+		private const int ROW_HEIGHT = 24;
 		private ArrayList _tabs = new ArrayList();
 		private int _current = -1;
 
@@ -25,7 +26,7 @@ namespace Ixbeto.DORVIZA.UI
 
 		public SectionTabs()
 		{
-			Height = 24;
+			Height = ROW_HEIGHT;
 		}
 
 		private class Tab
@@ -61,6 +62,9 @@ namespace Ixbeto.DORVIZA.UI
 				AddTab(doc.Name, doc.ID, false);
 		}
 
+		/// <summary>
+		/// Adds a tab at the end; SectionTabsController.AddTab focuses it when asked.
+		/// </summary>
 		public int AddTab(string caption, int docID, bool focusNewTab)
 		{
 			Tab tab = new Tab();
@@ -69,7 +73,7 @@ namespace Ixbeto.DORVIZA.UI
 			tab.Button = new DORVIZATabButton(true);
 			tab.Button.Caption = caption;
 			tab.Button.IsContextMenuVisible = true;
-			tab.Button.Size = new Size(TAB_WIDTH, Height);
+			tab.Button.Size = new Size(TAB_WIDTH, ROW_HEIGHT);
 			tab.Button.Click += new EventHandler(tab_Click);
 			tab.Button.CloseTab += new EventHandler(tab_CloseTab);
 			tab.Button.CloseAllTabs += new EventHandler(tab_CloseAllTabs);
@@ -81,8 +85,6 @@ namespace Ixbeto.DORVIZA.UI
 			layoutTabs();
 			if (_current < 0)
 				_current = 0;
-			if (focusNewTab)
-				FocusTab(_tabs.Count - 1);
 			return _tabs.Count - 1;
 		}
 
@@ -131,14 +133,23 @@ namespace Ixbeto.DORVIZA.UI
 			Settings.TabDisplay = sb.ToString();
 		}
 
+		// Tabs that do not fit the width go on to further rows.
 		private void layoutTabs()
 		{
+			int perRow = Math.Max(1, Width / TAB_WIDTH);
+			Height = ROW_HEIGHT * Math.Max(1, (_tabs.Count + perRow - 1) / perRow);
 			for (int i = 0; i < _tabs.Count; i++)
 			{
 				Tab tab = (Tab)_tabs[i];
-				tab.Button.Left = i * TAB_WIDTH;
+				tab.Button.Location = new Point((i % perRow) * TAB_WIDTH, (i / perRow) * ROW_HEIGHT);
 				tab.Button.HasFocus = (i == _current);
 			}
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			layoutTabs();
 		}
 
 		private int indexOf(object button)

@@ -160,9 +160,10 @@ namespace DORVIZA
 
 		#region Showing pages
 
+		// A blank tab shows no page.
 		private Document currentDocument()
 		{
-			return ContentController.CurrentDocument();
+			return _tabs.IsBlankTabDisplayed ? null : ContentController.CurrentDocument();
 		}
 
 		/// <summary>

@@ -3,8 +3,8 @@
 // (uRL in, cancel out), NavigateComplete2 and DocumentComplete in Internet Explorer's order, from
 // the message loop after the Navigate call has returned, as the real control does; a newer
 // navigation replaces one that has not started. It shows the
-// page's text with its links, which navigate when clicked; a right click asks the client site for
-// its context menu. Printing and page setup reach a device and do nothing here.
+// page's text, a label for each line, with its links, which navigate when clicked; a right click
+// asks the client site for its context menu. Printing and page setup reach a device and do nothing here.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -65,7 +65,8 @@ namespace AxSHDocVw
 	public class AxWebBrowser : Control, ISupportInitialize, IOleObject
 	{
 		private readonly Panel _view = new Panel();
-		private readonly PageLabel _page = new PageLabel();
+		private readonly List<PageLabel> _lines = new List<PageLabel>();
+		private string _text = string.Empty;
 		private readonly Dictionary<HtmlNode, int> _offsets = new Dictionary<HtmlNode, int>();
 		private IOleClientSite _site;
 		private HTMLDocument _document;
@@ -80,15 +81,23 @@ namespace AxSHDocVw
 			_view.Dock = DockStyle.Fill;
 			_view.AutoScroll = true;
 			_view.BackColor = Color.White;
-			_page.AutoSize = true;
-			_page.Location = new Point(8, 8);
-			_page.LinkClicked += (s, e) => navigateTo(_document.Resolve(((HTMLElementClass)e.Link.LinkData).href));
-			_page.MouseDown += page_MouseDown;
-			_view.Controls.Add(_page);
 			Controls.Add(_view);
 		}
 
 		public AxHost.State OcxState { get; set; }
+
+		// Under Mono an anchored control in a scrolling parent keeps the largest size it had: the
+		// browser is not anchored by Windows Forms, and fills its parent's client area itself, as
+		// its anchors in the page view ask.
+		public new AnchorStyles Anchor { get; set; }
+
+		protected override void OnParentChanged(EventArgs e)
+		{
+			base.OnParentChanged(e);
+			Control parent = Parent;
+			if (parent != null)
+				parent.Resize += (s, a) => Bounds = parent.ClientRectangle;
+		}
 
 		public object Document
 		{
@@ -98,7 +107,7 @@ namespace AxSHDocVw
 		/// <summary>The text the page shows.</summary>
 		public string PageText
 		{
-			get { return _page.Text; }
+			get { return _text; }
 		}
 
 		public object GetOcx()
@@ -170,12 +179,13 @@ namespace AxSHDocVw
 			_document = new HTMLDocument(html, url, scrollTo);
 			if (NavigateComplete2 != null)
 				NavigateComplete2(this, new DWebBrowserEvents2_NavigateComplete2Event(this, url));
+			show();
 			if (DocumentComplete != null)
 				DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent(this, url));
-			show();
 		}
 
-		// Lays the page out as text, a line for each block, with its links.
+		// Lays the page out as text, a label for each line of a block, with its links. A new page
+		// gets new labels: a LinkLabel keeps the state of its old links.
 		private void show()
 		{
 			StringBuilder text = new StringBuilder();
@@ -183,11 +193,43 @@ namespace AxSHDocVw
 			_offsets.Clear();
 			if (_document != null)
 				write(_document.Root, text, links);
-			_page.Links.Clear();
-			_page.Text = text.ToString().Trim();
+			_text = text.ToString().Trim();
+			_view.Focus();
+			_view.SuspendLayout();
+			foreach (PageLabel old in _lines)
+				old.Dispose();
+			_lines.Clear();
+			_view.AutoScrollPosition = Point.Empty;
+			int start = 0, top = 8;
+			foreach (string line in text.ToString().Split('\n'))
+			{
+				if (line.Trim().Length > 0)
+					_lines.Add(newLine(line, start, top, links));
+				if (_lines.Count > 0)
+					top += Font.Height + 2;
+				start += line.Length + 1;
+			}
+			_view.ResumeLayout();
+		}
+
+		private PageLabel newLine(string line, int start, int top, List<LinkLabel.Link> links)
+		{
+			PageLabel label = new PageLabel();
+			label.Start = start;
+			label.AutoSize = true;
+			label.Location = new Point(8, top);
+			label.Text = line;
+			label.Links.Clear();
 			foreach (LinkLabel.Link link in links)
-				if (link.Start + link.Length <= _page.Text.Length)
-					_page.Links.Add(link);
+			{
+				int from = Math.Max(link.Start, start), to = Math.Min(link.Start + link.Length, start + line.Length);
+				if (from < to)
+					label.Links.Add(from - start, to - from, link.LinkData);
+			}
+			label.LinkClicked += (s, e) => navigateTo(_document.Resolve(((HTMLElementClass)e.Link.LinkData).href));
+			label.MouseDown += page_MouseDown;
+			_view.Controls.Add(label);
+			return label;
 		}
 
 		private void write(HtmlNode node, StringBuilder text, List<LinkLabel.Link> links)
@@ -212,26 +254,29 @@ namespace AxSHDocVw
 				links.Add(link);
 			}
 			if (Array.IndexOf(new[] { "p", "br", "div", "h1", "h2", "h3", "h4", "li", "tr", "table" }, node.Name) >= 0)
-				text.Append(Environment.NewLine);
+				text.Append('\n');
 		}
 
 		private void scrollTo(HtmlNode node)
 		{
 			int offset;
-			if (_offsets.TryGetValue(node, out offset) && _page.Text.Length > 0)
-				_view.AutoScrollPosition = new Point(0, _page.Height * offset / _page.Text.Length);
+			if (!_offsets.TryGetValue(node, out offset))
+				return;
+			PageLabel line = _lines.FindLast(l => l.Start <= offset);
+			_view.AutoScrollPosition = new Point(0, line == null ? 0 : line.Top - _view.AutoScrollPosition.Y - 8);
 		}
 
 		private void page_MouseDown(object sender, MouseEventArgs e)
 		{
 			if (_document == null)
 				return;
-			LinkLabel.Link link = _page.LinkAt(e.X, e.Y);
+			PageLabel page = (PageLabel)sender;
+			LinkLabel.Link link = page.LinkAt(e.X, e.Y);
 			_document.activeElement = link == null ? null : link.LinkData;
 			IDocHostUIHandler handler = _site as IDocHostUIHandler;
 			if (e.Button != MouseButtons.Right || handler == null)
 				return;
-			Point screen = _page.PointToScreen(e.Location);
+			Point screen = page.PointToScreen(e.Location);
 			POINT point = new POINT { x = screen.X, y = screen.Y };
 			try
 			{
@@ -246,6 +291,8 @@ namespace AxSHDocVw
 
 		private class PageLabel : LinkLabel
 		{
+			public int Start;
+
 			public Link LinkAt(int x, int y)
 			{
 				return PointInLink(x, y);

@@ -1,8 +1,8 @@
 // Plain stand-in for the MSHTML document object model, over HtmlAgilityPack: only the DOM calls
 // ContentViewer makes (body, getElementsByTagName, links.tags("a"/"area") with href read and
 // written, anchor names, scrollIntoView, activeElement, the selection's text, the Copy and
-// SelectAll commands, createStyleSheet). A link's href reads back as written; following the link
-// resolves it against the page's address.
+// SelectAll commands, createStyleSheet). A link's href reads back as written, with its entities
+// decoded as the browser does; following the link resolves it against the page's address.
 using System;
 using System.Collections;
 using System.Windows.Forms;
@@ -170,7 +170,7 @@ namespace mshtml
 
 		public string href
 		{
-			get { return Node.GetAttributeValue("href", ""); }
+			get { return HtmlEntity.DeEntitize(Node.GetAttributeValue("href", "")); }
 			set { Node.SetAttributeValue("href", value); }
 		}
 	}

@@ -64,6 +64,17 @@ namespace DORVIZA.Tests
 			Ui.Get<ContentTree>(_window, "_tree").ExpandToDocument(new DocumentBase(docID), true, true);
 		}
 
+		// Shows Starting Off and makes its last link, to Templates, the page's active element.
+		private void pointAtLastLinkOfStartingOff()
+		{
+			select(100000001);
+			AxSHDocVw.AxWebBrowser browser = Ui.Get<AxSHDocVw.AxWebBrowser>(viewer(), "webBrowser");
+			Assert.True(Ui.Until(() => browser.PageText.Contains("Welcome to DORVIZA")));
+			mshtml.HTMLDocument page = (mshtml.HTMLDocument)browser.Document;
+			foreach (mshtml.HTMLAnchorElementClass a in (mshtml.IHTMLElementCollection)page.links.tags("a"))
+				typeof(mshtml.HTMLDocument).GetProperty("activeElement").GetSetMethod(true).Invoke(page, new object[] { a });
+		}
+
 		[Fact]
 		public void APagePickedInTheTreeShowsWithItsTabSummaryRelatedPagesAndRecentEntry()
 		{
@@ -109,12 +120,7 @@ namespace DORVIZA.Tests
 		public void ALinkOpensInABackgroundTabAndTheLatestTabsComeBackAtTheNextStart()
 		{
 			Settings.TabSaveType = Settings.TAB_SAVE_TYPE_LATEST;
-			select(100000001);
-			AxSHDocVw.AxWebBrowser browser = Ui.Get<AxSHDocVw.AxWebBrowser>(viewer(), "webBrowser");
-			Assert.True(Ui.Until(() => browser.PageText.Contains("Welcome to DORVIZA")));
-			mshtml.HTMLDocument page = (mshtml.HTMLDocument)browser.Document;
-			foreach (mshtml.HTMLAnchorElementClass a in (mshtml.IHTMLElementCollection)page.links.tags("a"))
-				typeof(mshtml.HTMLDocument).GetProperty("activeElement").GetSetMethod(true).Invoke(page, new object[] { a });
+			pointAtLastLinkOfStartingOff();
 			Ui.Call(viewer(), "menuOpenInNewTab_Click", null, EventArgs.Empty);
 			Assert.Equal(100000001, SectionTabsController.GetCurrentDocumentID());
 
@@ -124,6 +130,57 @@ namespace DORVIZA.Tests
 			_window = open();
 			Assert.Equal(6, Ui.Get<SectionTabs>(_window, "_tabs").Controls.Count);
 			Assert.Equal(100000001, shown());
+		}
+
+		[Fact]
+		public void ATabKeepsThePagesFullNameAcrossStarts()
+		{
+			Settings.TabSaveType = Settings.TAB_SAVE_TYPE_LATEST;
+			Document doc = DocumentController.GetDocument(100000004);
+			doc.Name = "R&D Templates for every phase";
+			DocumentController.SaveDocument(doc, false);
+			SectionTabsController.AddTab(doc.Name, doc.ID, false);
+			for (int round = 0; round < 2; round++)
+			{
+				_window.Refresh();
+				_window.Close();
+				Assert.EndsWith("~~||R&D Templates for every phase~|100000004", Settings.TabDisplay);
+				_window = open();
+			}
+		}
+
+		[Fact]
+		public void APageOpenedInAForegroundTabIsOnceInTheHistory()
+		{
+			pointAtLastLinkOfStartingOff();
+			Ui.Call(viewer(), "menuOpenInForeground_Click", null, EventArgs.Empty);
+			Assert.Equal(100000003, shown());
+			click("buttonBar_Back");
+			Assert.Equal(100000001, shown());
+		}
+
+		[Fact]
+		public void OnABlankTabThereIsNoPageToAddToFavourites()
+		{
+			select(100000004);
+			SectionTabs tabs = Ui.Get<SectionTabs>(_window, "_tabs");
+			Ui.Call(tabs.Controls[0], "miCloseAllTabs_Click", null, EventArgs.Empty);
+			Assert.True(tabs.IsBlankTabDisplayed);
+			Settings.IgnoreAddToFavouritesSuccessful = true;
+			click("addToFavourites_Click");
+			Assert.Equal("", Settings.UserFavourites);
+		}
+
+		[Fact]
+		public void WithOneTreeBranchARecentPageInAnotherMethodologyIsTheOneShown()
+		{
+			Settings.DisplayOneTreeviewBranch = true;
+			Methodology mine = MethodologyController.CreateMethodology("Mine", "", 25);
+			ContentTreeController.RefreshContentTree();
+			select(100000005);
+			select(DocumentController.GetDocumentByMethodology("Welcome.htm", mine.ID, true).ID);
+			Ui.Get<DORVIZAMainMenuEx>(_window, "_menu").DORVIZARecentPagesMenuItem.MenuItems[1].PerformClick();
+			Assert.Equal(100000005, shown());
 		}
 
 		[Fact]
