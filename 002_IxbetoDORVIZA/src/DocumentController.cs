@@ -826,7 +826,8 @@ namespace Ixbeto.DORVIZA
 							}
 							else
 							{
-								foreach(HtmlAttribute attrib in node.Attributes)
+								// A copy is walked: target="_blank" may be added below.
+								foreach(HtmlAttribute attrib in new System.Collections.Generic.List<HtmlAttribute>(node.Attributes))
 								{
 									// Any attribute whose name starts with "on" has its value
 									// blanked rather than removed. This matches names like
@@ -875,6 +876,9 @@ namespace Ixbeto.DORVIZA
 
 			Hashtable links = new Hashtable();
 
+			// References and kept files are compared in the form the file system gives paths.
+			string resourcesDir = "resources" + Path.DirectorySeparatorChar;
+
 			HtmlDocument htmlDoc = new HtmlDocument();
 
 			htmlDoc.LoadHtml(html);
@@ -922,7 +926,7 @@ namespace Ixbeto.DORVIZA
 				FileInfo file = new FileInfo(HttpUtility.UrlDecode(val));
 
 				// see if it's in the resources dir wither way
-				if (!file.Exists && ((src.Value.ToLower().IndexOf("resources\\")) == 0))
+				if (!file.Exists && ((src.Value.ToLower().IndexOf(resourcesDir)) == 0))
 				{
 					file = new FileInfo(Path.Combine(srcRoot, src.Value.Remove(0, 10)));
 				}
@@ -975,7 +979,7 @@ namespace Ixbeto.DORVIZA
 				nURL = Settings.GetMappedPath(destRoot, nURL).ToLower();
 
 				// if we can't map it, maybe the reference itself (resources/...) is adequate.
-				if (!File.Exists(nURL) && ((src.Value.ToLower().IndexOf("resources\\")) == 0))
+				if (!File.Exists(nURL) && ((src.Value.ToLower().IndexOf(resourcesDir)) == 0))
 				{
 					nURL = Path.Combine(destRoot, src.Value.Remove(0, 10)).ToLower();
 				}
@@ -1246,11 +1250,10 @@ namespace Ixbeto.DORVIZA
 			// update doc type
 			newDoc.DocumentType = docType;
 
-			// existing parent
-			newDoc.ParentID = srcDoc.ParentID;
+			// existing parent in the same methodology; in another one the copy goes to the top level
+			newDoc.ParentID = methodologyID == srcDoc.MethodologyID ? srcDoc.ParentID : -1;
 
-			// The copy stays under the source's parent but takes the next sequence number for the
-			// target methodology.
+			// The copy takes the next sequence number for the target methodology.
 			newDoc.Sequence = newDoc.Sequence = GetNextChildSequence(methodologyID, srcDoc.DocumentType, srcDoc.IsFromUserDB);
 
 			newDoc.MethodologyID = methodologyID;

@@ -425,7 +425,7 @@ namespace Ixbeto.DORVIZA
 			public static string OfficeDocumentsForOpenDialog()
 			{
 				// Filter string for an Open dialog, written as description|pattern pairs.
-				return "All MS Office files (*.doc, *.xls, *.ppt, *.docx, *.xlsx, *.pptx)|*.doc;*.xls;*.ppt;*.docx;*.xlsx;*.pptx)|Word documents (*.doc, *.docx)|*.doc;*.docx)|Excel files (*.xls, *.xlsx)|*.xls;*.xlsx)|PowerPoint presentations (*.ppt, *.pptx)|*.ppt;*.pptx)";
+				return "All MS Office files (*.doc, *.xls, *.ppt, *.docx, *.xlsx, *.pptx)|*.doc;*.xls;*.ppt;*.docx;*.xlsx;*.pptx|Word documents (*.doc, *.docx)|*.doc;*.docx|Excel files (*.xls, *.xlsx)|*.xls;*.xlsx|PowerPoint presentations (*.ppt, *.pptx)|*.ppt;*.pptx";
 			}
 
 			/// <summary>

@@ -127,7 +127,7 @@ namespace Ixbeto.DORVIZA.UI
 			// 
 			// pnlButtons
 			// 
-			this.pnlButtons.AutoScroll = true;
+			this.pnlButtons.AutoScroll = false;
 			this.pnlButtons.Controls.Add(this.chkTemplate);
 			this.pnlButtons.Controls.Add(this.btnRelatedInfo);
 			this.pnlButtons.Controls.Add(this.btnImport);
@@ -730,7 +730,10 @@ namespace Ixbeto.DORVIZA.UI
 					DocumentController.SaveDocument(_loadedDoc);
 					DocumentLinkController.CreateForDocument(_loadedDoc, body);					
 					showSavedLabel();
-					// After saving, the page returns to read-only mode.
+					// After saving, the page returns to read-only mode. The editor, whose HTML
+					// still has the image references as they were before saving, is hidden first
+					// so that it is not compared with the saved page.
+					cvHTMLEditor.Hide();
 					LoadContent(_loadedDoc);
 				}
 				else

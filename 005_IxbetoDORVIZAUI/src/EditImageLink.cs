@@ -23,7 +23,10 @@ namespace Ixbeto.DORVIZA.UI
 			ImageAlignOption imageAlign, int imageWidth, int imageHeight, bool isUpdate)
 		{
 			DialogParts.Frame(this, isUpdate ? "Change Image" : "Insert Image", 360, 230);
-			DialogParts.Buttons(this, true).Click += new EventHandler(ok_Click);
+			// OK closes the dialog only when its input is valid (ok_Click).
+			Button ok = DialogParts.Buttons(this, true);
+			ok.DialogResult = DialogResult.None;
+			ok.Click += new EventHandler(ok_Click);
 			TableLayoutPanel grid = new TableLayoutPanel();
 			grid.Dock = DockStyle.Fill;
 			grid.ColumnCount = 3;
@@ -100,8 +103,8 @@ namespace Ixbeto.DORVIZA.UI
 		// An image needs a file.
 		private void ok_Click(object sender, EventArgs e)
 		{
-			if (txtPath.Text.Trim().Length == 0)
-				DialogResult = DialogResult.None;
+			if (txtPath.Text.Trim().Length > 0)
+				DialogResult = DialogResult.OK;
 		}
 	}
 }

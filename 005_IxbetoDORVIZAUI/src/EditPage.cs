@@ -844,9 +844,9 @@ namespace Ixbeto.DORVIZA.UI
 				Environment.NewLine);
 
 			// Cancel sets _supressCloseWarning, so this prompt covers other closes such as the
-			// title-bar button, which leaves a modal DialogResult of Cancel. Save sets OK first
-			// and is never prompted.
-			if (DialogResult == DialogResult.Cancel && !_supressCloseWarning)
+			// title-bar button, which leaves a modal DialogResult of Cancel (None under Mono). Save
+			// sets OK first and is never prompted.
+			if (DialogResult != DialogResult.OK && !_supressCloseWarning)
 			{
 				if (MessageBox.Show(this, msg, "Confirm Close", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
 				{

@@ -18,7 +18,10 @@ namespace Ixbeto.DORVIZA.UI
 		public EditPageLink(DocumentBase doc, Methodology meth, ContentType docType, string selectedText, string url, bool isImageElement)
 		{
 			DialogParts.Frame(this, "Link to Page", 300, 420);
-			DialogParts.Buttons(this, true).Click += new EventHandler(ok_Click);
+			// OK closes the dialog only when its input is valid (ok_Click).
+			Button ok = DialogParts.Buttons(this, true);
+			ok.DialogResult = DialogResult.None;
+			ok.Click += new EventHandler(ok_Click);
 			Button remove = new Button();
 			remove.Text = "Remove &Link";
 			remove.Dock = DockStyle.Bottom;
@@ -61,8 +64,8 @@ namespace Ixbeto.DORVIZA.UI
 		// A link needs a page to point to.
 		private void ok_Click(object sender, EventArgs e)
 		{
-			if (pagePicker.SelectedDocument == null)
-				DialogResult = DialogResult.None;
+			if (pagePicker.SelectedDocument != null)
+				DialogResult = DialogResult.OK;
 		}
 
 		private void remove_Click(object sender, EventArgs e)

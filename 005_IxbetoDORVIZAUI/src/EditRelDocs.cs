@@ -16,7 +16,7 @@ namespace Ixbeto.DORVIZA.UI
 		public EditRelDocs(DocumentBase doc, int[] relDocs)
 		{
 			DialogParts.Frame(this, "Related Pages", 460, 340);
-			DialogParts.Buttons(this, true);
+			Button ok = DialogParts.Buttons(this, true);
 			pagePicker.Dock = DockStyle.Left;
 			lbRelated.Dock = DockStyle.Fill;
 			FlowLayoutPanel buttons = new FlowLayoutPanel();
@@ -35,6 +35,8 @@ namespace Ixbeto.DORVIZA.UI
 			Controls.Add(buttons);
 			Controls.Add(pagePicker);
 			lbRelated.BringToFront();
+			// The button row is laid out first, across the whole width.
+			ok.Parent.SendToBack();
 
 			if (relDocs != null)
 			{

@@ -284,6 +284,12 @@ namespace Ixbeto.DORVIZA.UI
         /// </summary>
         private void MethodologyController_ImportProgess(object sender, ImportProgressEventArgs e)
         {
+            // The work runs on another thread: the controls are changed on their own.
+            if (InvokeRequired)
+            {
+                Invoke(new ImportProgressEventHandler(MethodologyController_ImportProgess), new object[] { sender, e });
+                return;
+            }
             lblStatus.Text = e.Status;
             pbProg.Value = Convert.ToInt32(Math.Ceiling(e.ProgressPercent * 100));
         }

@@ -293,6 +293,10 @@ namespace Ixbeto.DORVIZA.UI
 			this.cbOtherDocType.DisplayMember = "DisplayName";
 			this.cbOtherDocType.ValueMember = "DocType";
 			this.cbOtherDocType.SelectedIndexChanged +=new EventHandler(cbOtherDocType_SelectedIndexChanged);
+
+			// Binding selected the first types before the handlers were subscribed.
+			_selDocType = getSelectedContentType();
+			_selOtherDocType = getOtherSelectedContentType();
 		}
 
 		private void loadSelTree()
@@ -1573,7 +1577,7 @@ namespace Ixbeto.DORVIZA.UI
 
 		/// <summary>
 		/// Raised when a page is dropped from the other tree onto this one; DoCopy picks copy or
-		/// move.
+		/// move. A page of a core methodology is copied, as the buttons allow.
 		/// </summary>
 		private void cTree_ContentAdd(object sender, Ixbeto.DORVIZA.ContentMoveEventArgs e)
 		{
@@ -1581,7 +1585,7 @@ namespace Ixbeto.DORVIZA.UI
 			cTree.Cursor = Cursors.WaitCursor;
 			cTargetTree.Cursor = Cursors.WaitCursor;
 
-			if (e.DoCopy)
+			if (e.DoCopy || _selOtherMeth.IsCore)
 			{
 				this.copyDocument(e.SourceDoc, e.DestinationDoc, _selMeth.ID);
 			}

@@ -103,6 +103,14 @@ namespace DORVIZA.Tests
 		}
 
 		[Fact]
+		public void AnImportedHtmlFilesWebLinkOpensOutside()
+		{
+			bool externalImages;
+			string html = DocumentController.MakeHtmlEditorSafe("", "<p>See <a href=\"http://www.example.com/\">the site</a>.</p>", true, out externalImages);
+			Assert.Equal("<p>See <a href=\"http://www.example.com/\" target=\"_blank\">the site</a>.</p>", html);
+		}
+
+		[Fact]
 		public void IndexTermsSetOnAPageAreFoundAgain()
 		{
 			IndexTerm term = IndexTermController.CreateTerm("Stakeholders");

@@ -241,6 +241,47 @@ namespace DORVIZA.Tests
 		}
 
 		[Fact]
+		public void AnImageInsertedInTheEditorIsKeptWithThePageWhenSaved()
+		{
+			string image = TestData.TempFile("plan.png");
+			new System.Drawing.Bitmap(4, 4).Save(image, System.Drawing.Imaging.ImageFormat.Png);
+			select(100000004);
+			click("buttonBar_Edit");
+			ContentManagerEx content = Ui.Get<ContentManagerEx>(_window, "_content");
+			HtmlEditorControl editor = Ui.Get<HtmlEditorControl>(Ui.Get<MPMMHTMLEditor>(content, "cvHTMLEditor"), "htmlEd");
+			editor.SetImage(image, "Plan", ImageAlignOption.NotSet, 0, 0, false);
+			System.Windows.Forms.Timer unsavedPrompt = Ui.AnswerMessage(DialogResult.No);
+			Ui.Call(content, "btnSave_Click", null, EventArgs.Empty);
+			bool asked = !unsavedPrompt.Enabled;
+			unsavedPrompt.Dispose();
+			Assert.False(asked);
+			Assert.Contains("src=\"Resources/100000004/plan.png\"", TestData.Html(DocumentController.GetDocument(100000004)));
+			Assert.True(File.Exists(Path.Combine(Settings.GetResourcesDir(100000004), "plan.png")));
+		}
+
+		[Fact]
+		public void ClosingThePageDialogAsksFirst()
+		{
+			bool stayed = false;
+			select(100000002);
+			Ui.WhenShown<EditPage>(delegate(EditPage edit)
+			{
+				Ui.Get<TextBox>(edit, "txtTitle").Text = "Typed";
+				System.Windows.Forms.Timer keepOpen = Ui.AnswerMessage(DialogResult.Cancel);
+				edit.Close();
+				keepOpen.Dispose();
+				stayed = edit.Visible;
+				if (stayed)
+				{
+					Ui.AnswerMessage(DialogResult.OK);
+					edit.Close();
+				}
+			});
+			click("buttonBar_Create");
+			Assert.True(stayed);
+		}
+
+		[Fact]
 		public void APageIsCreatedWithIndexTermsRelatedPagesAndATemplate()
 		{
 			string template = TestData.TempFile("Charter.doc");

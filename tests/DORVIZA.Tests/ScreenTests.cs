@@ -117,6 +117,27 @@ namespace DORVIZA.Tests
 		}
 
 		[Fact]
+		public void PagesOfACoreMethodologyAreCopiedWithTheShownTypeAndNotMovedByADrop()
+		{
+			Methodology mine = MethodologyController.CreateMethodology("Mine", "");
+			MethManager manager = new MethManager(mine);
+			manager.Show();
+			Ui.Get<ComboBox>(manager, "cbOtherMeths").SelectedValue = 25;
+			ContentTree otherTree = Ui.Get<ContentTree>(manager, "cTargetTree");
+			ContentNode page = (ContentNode)otherTree.Nodes[0];
+			Func<DocumentBaseCollection> copies = () => DocumentController.GetDocuments(page.NodeContent.FileName, true);
+			otherTree.SelectedNode = page;
+			Ui.Call(manager, "btnCopy_Click", null, EventArgs.Empty);
+			Assert.Equal(mine.ID, copies()[1].MethodologyID);
+			Assert.Equal(Ui.Get<ComboBox>(manager, "cbCurrentDocType").SelectedValue, copies()[1].DocumentType);
+
+			drop(Ui.Get<ContentTree>(manager, "cTree"), page, null, false);
+			Assert.Equal(3, copies().Count);
+			Assert.Equal(25, copies()[0].MethodologyID);
+			manager.Close();
+		}
+
+		[Fact]
 		public void TabsAreRestoredSavedAndClosedAsTheTabOptionsSay()
 		{
 			Settings.TabSaveType = Settings.TAB_SAVE_TYPE_STATIC;
@@ -252,6 +273,7 @@ namespace DORVIZA.Tests
 			Document copy = DocumentController.CopyDocument(new DocumentBase(100000002), dialog.NewDocumentName, dialog.MethodologyID,
 				dialog.DocumentType, dialog.CopyChildren, true);
 			Assert.Equal(mine.ID, copy.MethodologyID);
+			Assert.Equal(-1, copy.ParentID);
 			Assert.Equal("Our Lifecycle", copy.Name);
 			Assert.Equal(ContentType.LifeCycle, copy.DocumentType);
 			Assert.Equal("Project Initiation", DocumentController.GetChildren(copy)[0].Name);

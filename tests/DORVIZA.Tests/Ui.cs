@@ -31,7 +31,10 @@ namespace DORVIZA.Tests
 			WhenShown(delegate(Form form) { return form is T; }, delegate(Form form) { answer((T)form); });
 		}
 
-		public static void WhenShown(Func<Form, bool> match, Action<Form> answer)
+		/// <summary>
+		/// The timer that watches stops once it has answered.
+		/// </summary>
+		public static System.Windows.Forms.Timer WhenShown(Func<Form, bool> match, Action<Form> answer)
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 50;
@@ -48,14 +51,15 @@ namespace DORVIZA.Tests
 				}
 			};
 			timer.Start();
+			return timer;
 		}
 
 		/// <summary>
 		/// Answers the next message box with the button that gives the result.
 		/// </summary>
-		public static void AnswerMessage(DialogResult result)
+		public static System.Windows.Forms.Timer AnswerMessage(DialogResult result)
 		{
-			WhenShown(delegate(Form form) { return form.GetType().Name == "MessageBoxForm"; }, delegate(Form form) { form.DialogResult = result; });
+			return WhenShown(delegate(Form form) { return form.GetType().Name == "MessageBoxForm"; }, delegate(Form form) { form.DialogResult = result; });
 		}
 
 		public static T Get<T>(object owner, string field)
