@@ -351,7 +351,6 @@ namespace Ixbeto.DORVIZA
             Access.UserConnectionString = Settings.ConstructExternalConnString(destPath);
 
             Methodology newMeth;
-            DocumentBaseCollection topLevel;
 
             foreach (Methodology m in srcMeths)
             {
@@ -362,13 +361,8 @@ namespace Ixbeto.DORVIZA
                     //Create the new methodology
                     newMeth = CreateMethodology(m.Name, m.Description, m.IsCore, false);
                     
+                    // This sets the new methodology's root and special pages.
                     ImportMethodology(m.ID, newMeth.ID, srcPath, destPath, srcImagesPath, destImagesPath);
-
-                    topLevel = DocumentController.GetTopLevel(newMeth.ID, true);
-                    // Assumes the imported methodology has at least one top-level document; if it
-                    // has none, indexing [0] throws.
-                    newMeth.DocumentID = topLevel[0].ID;
-                    newMeth.Save();
                 }
                 else
                 {
@@ -806,6 +800,10 @@ namespace Ixbeto.DORVIZA
 
         private static void updateSpecialPages(Methodology srcMeth, Methodology newMeth, System.Collections.ArrayList docPairs)
         {
+            // A methodology made without a root page takes the copy of the source's root page;
+            // the setters below save it.
+            if (newMeth.DocumentID == -1)
+                newMeth.DocumentID = findNewID(srcMeth.DocumentID, docPairs);
             SetHelpPage(newMeth, findNewID(srcMeth.HelpID, docPairs));
             SetRoadmapPage(newMeth, findNewID(srcMeth.RoadmapID, docPairs));
             SetTutorialPage(newMeth, findNewID(srcMeth.TutorialID, docPairs));

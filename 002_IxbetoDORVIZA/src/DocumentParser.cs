@@ -71,8 +71,9 @@ namespace Ixbeto.DORVIZA
 			//Select the last </td
 			int lastIndex = raw.ToLower().LastIndexOf("</td");
 
-			//Select the 2nd to last </td
-			lastIndex = raw.ToLower().LastIndexOf("</td", lastIndex - 1);
+			//Select the 2nd to last </td; a page without one is returned as it is below
+			if (lastIndex > 0)
+				lastIndex = raw.ToLower().LastIndexOf("</td", lastIndex - 1);
 
 			//Check for -1
 			if(lastIndex == -1)

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 using Ixbeto.DORVIZA.Config;
+using Elrora.Licensing.UI;
 
 namespace Ixbeto.DORVIZA.UI
 {
@@ -35,6 +36,7 @@ namespace Ixbeto.DORVIZA.UI
 		private string _tempUserDB = string.Empty;
 
 		private string _zipLocation = string.Empty;
+		private InvalidBackupException _readError = null;
 		private string _tempLoc = string.Empty;
 		private ArrayList	_tempPaths = new ArrayList();
 		#endregion
@@ -264,6 +266,7 @@ namespace Ixbeto.DORVIZA.UI
 			// Progress is raised on the worker thread, and b_Progress marshals it to the UI
 			// thread.
 			b.Progress +=new ProgressEventHandler(b_Progress);
+			b.BackupError +=new BackupErrorHandler(b_BackupError);
 			lblStep.Text = "Reading Methodology Information...";
 			
 			// load db asynchronously; a zip file with lots of images
@@ -390,16 +393,40 @@ namespace Ixbeto.DORVIZA.UI
 			RestoreOneEntryAsyncDelegate d = (RestoreOneEntryAsyncDelegate)((AsyncResult)ar).AsyncDelegate;
 			// Runs on a thread-pool thread. EndInvoke returns the path of the extracted database,
 			// and all control access below goes through Invoke.
-			_tempUserDB = d.EndInvoke(ar);
+			try
+			{
+				_tempUserDB = d.EndInvoke(ar);
+			}
+			catch (InvalidBackupException ex)
+			{
+				_readError = ex;
+			}
 
-			// update UI
+			// update UI; a file that is not a data file is reported instead
 			MethodInvoker invoker = new MethodInvoker(updateMethList);
+			if (_readError != null)
+				invoker = new MethodInvoker(showReadError);
 			// The list must be filled before toggleUI(true), which resets the font of every item
 			// and clears _inProgress.
 			this.Invoke(invoker,null);
 
 			ToggleUIDelegate	t = new ToggleUIDelegate(this.toggleUI);
 			this.Invoke(t,new object[] {true});
+		}
+
+		private void b_BackupError(object sender, InvalidBackupException e)
+		{
+			_readError = e;
+		}
+
+		// Shown as BackupController shows a backup's error; the dialog is left for another file.
+		private void	showReadError()
+		{
+			ErrorDisplay.ShowError(_readError);
+			_readError = null;
+			txtDataFile.Clear();
+			_tempUserDB = string.Empty;
+			_zipLocation = string.Empty;
 		}
 
 		private void	finishImport(IAsyncResult ar)

@@ -452,7 +452,8 @@ namespace DORVIZA
 		{
 			FolderBrowserDialog folder = new FolderBrowserDialog();
 			folder.SelectedPath = Settings.UserFileExportPath;
-			if (folder.ShowDialog(this) != DialogResult.OK)
+			// With no folder chosen there is nothing to export to.
+			if (folder.ShowDialog(this) != DialogResult.OK || folder.SelectedPath == "")
 				return;
 			Settings.UserFileExportPath = folder.SelectedPath;
 			MethodologyCollection meths = new MethodologyCollection();

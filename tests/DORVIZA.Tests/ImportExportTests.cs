@@ -29,8 +29,11 @@ namespace DORVIZA.Tests
 		[Fact]
 		public void MethodologiesImportFromAnotherFileWithTheirTreeLinksTermsAndRelatedPages()
 		{
+			// A top-level page before the root page: the root stays the copy of the root.
+			DocumentController.CreateDocument("Checklist", 25, "Checklist.htm", "", -1, ContentType.LifeCycle, 0,
+				Encoding.UTF8.GetBytes("<p>Check</p>"), "", "", true, true, true, false, false, null, true, true, false);
 			string source = TestData.TempFile("Other.dat");
-			File.Copy(Settings.DatasourcePath, source);
+			File.Copy(Settings.UserDatasourcePath, source);
 			MethodologyCollection available = MethodologyController.ListFromExternalSource(source);
 			Assert.Equal(2, available.Count);
 			MethodologyCollection chosen = new MethodologyCollection();
@@ -49,7 +52,10 @@ namespace DORVIZA.Tests
 			Assert.Equal(find(newID, "Roadmap").ID, welcome.ParentID);
 			Assert.Equal(new[] { lifecycle.ID }, welcome.RelatedDocumentsIDs);
 			Assert.Equal(1, IndexTermController.GetTermsForDocument(lifecycle).Count);
-			Assert.Equal(find(newID, "Roadmap").ID, MethodologyController.GetMethodology(newID, true).DocumentID);
+			Methodology imported = MethodologyController.GetMethodology(newID, true);
+			Assert.Equal(find(newID, "Roadmap").ID, imported.DocumentID);
+			Assert.Equal(find(newID, "Roadmap").ID, imported.HomeID);
+			Assert.Equal(find(newID, "Roadmap").ID, imported.RoadmapID);
 		}
 
 		[Fact]
@@ -78,6 +84,9 @@ namespace DORVIZA.Tests
 			string path = TestData.TempFile("100000002.htm");
 			DocumentController.ExportDocument(DocumentController.GetDocument(100000002), path);
 			Assert.Equal("<p>Go to Project Initiation</p></table>", File.ReadAllText(path));
+			// A page without one is exported as it is.
+			DocumentController.ExportDocument(DocumentController.GetDocument(100000001), path);
+			Assert.Equal("<html><body><h1>Welcome to DORVIZA</h1><p>Read the Project Lifecycle or see the Templates.</p></body></html>", File.ReadAllText(path));
 
 			Document examples = DocumentController.GetDocument(100000004);
 			DocumentController.SaveExportContent(examples, Encoding.UTF8.GetBytes("stored file"), ".doc");

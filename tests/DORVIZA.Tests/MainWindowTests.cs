@@ -369,15 +369,27 @@ namespace DORVIZA.Tests
 		[Fact]
 		public void TheShownMethodologiesAreExportedToAWebSiteWithANavigationTree()
 		{
+			byte[] template = Encoding.UTF8.GetBytes("charter template");
+			Document charter = DocumentController.CreateDocument("Project Charter", 25, "Project Charter.htm", "doc", 100000217, ContentType.LifeCycle, 5,
+				template, "", "", true, true, true, false, true, template, true, true, true);
+			MethodologyController.CreateMethodology("Mine", "");
+			ContentTreeController.RefreshContentTree();
 			string folder = Path.GetDirectoryName(TestData.TempFile("site"));
 			Settings.UserFileExportPath = folder;
 			Ui.WhenShown(delegate(Form form) { return form.Text.Contains("Browse"); }, delegate(Form form) { form.DialogResult = DialogResult.OK; });
 			Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning done) { done.AcceptButton.PerformClick(); });
+			System.Windows.Forms.Timer error = Ui.WhenShown<Elrora.Licensing.UI.ErrorDisplay>(delegate(Elrora.Licensing.UI.ErrorDisplay shown) { shown.Close(); });
 			click("exportToWeb_Click");
+			bool failed = !error.Enabled;
+			error.Dispose();
+			Assert.False(failed);
 			string site = Path.Combine(folder, "DORVIZA Methodology");
 			Assert.True(File.Exists(Path.Combine(site, "ftiens4.js")));
 			Assert.Contains("f100000217 = gFld('Roadmap', '100000217.htm')", File.ReadAllText(Path.Combine(site, "leftnav.htm")));
 			Assert.Contains("Welcome to DORVIZA", File.ReadAllText(Path.Combine(site, "100000001.htm")));
+			// A page made from a Word template is shown as Word saves it, with its download button.
+			Assert.StartsWith("<div style=\"float:right;\"><a href=\"" + charter.ID + ".doc\">", File.ReadAllText(Path.Combine(site, charter.ID + ".htm")));
+			Assert.True(File.Exists(Path.Combine(folder, "Mine", "leftnav.htm")));
 		}
 
 		[Fact]
@@ -408,6 +420,25 @@ namespace DORVIZA.Tests
 			click("updateContent_Click");
 			Assert.Null(MethodologyController.GetMethodology(25, true));
 			Assert.Equal(3, ContentTreeController.GetNodes().Length);
+		}
+
+		[Fact]
+		public void AFileThatIsNotADataFileIsReportedAndTheImportDialogStaysOpen()
+		{
+			string notes = TestData.TempFile("notes.txt");
+			File.WriteAllText(notes, "just notes");
+			bool reported = false, stayed = false;
+			Ui.WhenShown<ImportMethData>(delegate(ImportMethData import)
+			{
+				Ui.WhenShown<Elrora.Licensing.UI.ErrorDisplay>(delegate(Elrora.Licensing.UI.ErrorDisplay error) { reported = true; error.Close(); });
+				Ui.Call(import, "loadMeths", notes);
+				Ui.Until(() => reported && !Ui.Get<bool>(import, "_inProgress"));
+				stayed = import.Visible;
+				import.Close();
+			});
+			click("importData_Click");
+			Assert.True(reported);
+			Assert.True(stayed);
 		}
 
 		[Fact]

@@ -26,9 +26,9 @@ namespace DORVIZA.Tests
 		/// <summary>
 		/// Runs answer on the next shown form of type T, from the message loop that shows it.
 		/// </summary>
-		public static void WhenShown<T>(Action<T> answer) where T : Form
+		public static System.Windows.Forms.Timer WhenShown<T>(Action<T> answer) where T : Form
 		{
-			WhenShown(delegate(Form form) { return form is T; }, delegate(Form form) { answer((T)form); });
+			return WhenShown(delegate(Form form) { return form is T; }, delegate(Form form) { answer((T)form); });
 		}
 
 		/// <summary>
