@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -32,9 +33,10 @@ namespace Ixbeto.DORVIZA.UI
 		}
 
 		/// <summary>
-		/// Adds OK and, when asked, Cancel as the form's accept and cancel buttons.
+		/// Adds OK and, when asked, Cancel as the form's accept and cancel buttons. Given isValid,
+		/// OK closes the dialog only when the input is valid.
 		/// </summary>
-		public static Button Buttons(Form form, bool withCancel)
+		public static Button Buttons(Form form, bool withCancel, Func<bool> isValid = null)
 		{
 			FlowLayoutPanel row = new FlowLayoutPanel();
 			row.Dock = DockStyle.Bottom;
@@ -42,7 +44,11 @@ namespace Ixbeto.DORVIZA.UI
 			row.FlowDirection = FlowDirection.RightToLeft;
 			Button ok = new Button();
 			ok.Text = "&OK";
-			ok.DialogResult = DialogResult.OK;
+			// Under Mono a button's DialogResult closes the dialog whatever its click handlers do.
+			if (isValid == null)
+				ok.DialogResult = DialogResult.OK;
+			else
+				ok.Click += delegate { if (isValid()) form.DialogResult = DialogResult.OK; };
 			row.Controls.Add(ok);
 			form.AcceptButton = ok;
 			if (withCancel)

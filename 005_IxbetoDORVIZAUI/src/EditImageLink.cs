@@ -23,10 +23,8 @@ namespace Ixbeto.DORVIZA.UI
 			ImageAlignOption imageAlign, int imageWidth, int imageHeight, bool isUpdate)
 		{
 			DialogParts.Frame(this, isUpdate ? "Change Image" : "Insert Image", 360, 230);
-			// OK closes the dialog only when its input is valid (ok_Click).
-			Button ok = DialogParts.Buttons(this, true);
-			ok.DialogResult = DialogResult.None;
-			ok.Click += new EventHandler(ok_Click);
+			// An image needs a file.
+			DialogParts.Buttons(this, true, delegate { return txtPath.Text.Trim().Length > 0; });
 			TableLayoutPanel grid = new TableLayoutPanel();
 			grid.Dock = DockStyle.Fill;
 			grid.ColumnCount = 3;
@@ -98,13 +96,6 @@ namespace Ixbeto.DORVIZA.UI
 				txtPath.Text = fd.FileName;
 				Settings.UserBrowseImagesPath = Path.GetDirectoryName(fd.FileName);
 			}
-		}
-
-		// An image needs a file.
-		private void ok_Click(object sender, EventArgs e)
-		{
-			if (txtPath.Text.Trim().Length > 0)
-				DialogResult = DialogResult.OK;
 		}
 	}
 }

@@ -18,10 +18,8 @@ namespace Ixbeto.DORVIZA.UI
 		public EditPageLink(DocumentBase doc, Methodology meth, ContentType docType, string selectedText, string url, bool isImageElement)
 		{
 			DialogParts.Frame(this, "Link to Page", 300, 420);
-			// OK closes the dialog only when its input is valid (ok_Click).
-			Button ok = DialogParts.Buttons(this, true);
-			ok.DialogResult = DialogResult.None;
-			ok.Click += new EventHandler(ok_Click);
+			// A link needs a page to point to.
+			DialogParts.Buttons(this, true, delegate { return pagePicker.SelectedDocument != null; });
 			Button remove = new Button();
 			remove.Text = "Remove &Link";
 			remove.Dock = DockStyle.Bottom;
@@ -59,13 +57,6 @@ namespace Ixbeto.DORVIZA.UI
 		public string SelectedUrl
 		{
 			get { return pagePicker.SelectedDocument == null ? null : pagePicker.SelectedDocument.ID + Settings.DORVIZAFileExtension; }
-		}
-
-		// A link needs a page to point to.
-		private void ok_Click(object sender, EventArgs e)
-		{
-			if (pagePicker.SelectedDocument != null)
-				DialogResult = DialogResult.OK;
 		}
 
 		private void remove_Click(object sender, EventArgs e)

@@ -193,7 +193,8 @@ namespace AxSHDocVw
 			_offsets.Clear();
 			if (_document != null)
 				write(_document.Root, text, links);
-			_text = text.ToString().Trim();
+			string all = text.ToString();
+			_text = all.Trim();
 			_view.Focus();
 			_view.SuspendLayout();
 			foreach (PageLabel old in _lines)
@@ -201,7 +202,7 @@ namespace AxSHDocVw
 			_lines.Clear();
 			_view.AutoScrollPosition = Point.Empty;
 			int start = 0, top = 8;
-			foreach (string line in text.ToString().Split('\n'))
+			foreach (string line in all.Split('\n'))
 			{
 				if (line.Trim().Length > 0)
 					_lines.Add(newLine(line, start, top, links));
