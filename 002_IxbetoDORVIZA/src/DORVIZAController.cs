@@ -485,7 +485,7 @@ namespace Ixbeto.DORVIZA
 			//Copy new methodologies
 			foreach (Methodology m in newMeths)
 			{
-                Methodology newMeth = CreateMethodology(m.Name, m.Description, m.IsCore);
+                Methodology newMeth = CreateMethodology(m.Name, m.Description, m.IsCore, false);
 
                 ImportMethodology(m.ID, newMeth.ID, false, string.Empty, string.Empty);
 

@@ -71,6 +71,16 @@ namespace DORVIZA.Tests
 			Assert.NotNull(MethodologyController.GetMethodology(Settings.SystemMethodologyID, true));
 			Assert.Equal("Mine", MethodologyController.ListNoneCoreMethodologies(true)[0].Name);
 			Assert.NotNull(find(core[1].ID, "Project Initiation"));
+			// Each one is its source's tree: as many pages, and the copy of its root as root.
+			foreach (Methodology source in MethodologyController.ListCoreMethodologies(false))
+			{
+				Methodology merged = null;
+				foreach (Methodology m in core)
+					if (m.Name == source.Name)
+						merged = m;
+				Assert.Equal(DocumentController.ListForMethodology(source.ID, false).Count, DocumentController.ListForMethodology(merged.ID, true).Count);
+				Assert.Equal(DocumentController.GetDocument(source.DocumentID, false).Name, DocumentController.GetDocument(merged.DocumentID).Name);
+			}
 		}
 
 		[Fact]
