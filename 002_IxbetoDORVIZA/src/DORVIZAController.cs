@@ -512,11 +512,16 @@ namespace Ixbeto.DORVIZA
 
             Methodology sysMeth = GetMethodology(Settings.SystemMethodologyID, true);
 
-            // Depends on newDefMeth having been set in the default fallback above; if the default
-            // survived or there are no core methodologies, newDefMeth is null.
+            // Falls back as the default does, to the first remaining core methodology, also when
+            // the default survived.
             if (sysMeth == null)
             {
-                Settings.SystemMethodologyID = newDefMeth.ID;
+                MethodologyCollection tmpMeths = ListCoreMethodologies(true);
+
+                if (tmpMeths.Count > 0)
+                {
+                    Settings.SystemMethodologyID = tmpMeths[0].ID;
+                }
             }
 
             _progress = null;
@@ -664,7 +669,11 @@ namespace Ixbeto.DORVIZA
             // Copies the tree depth first and records each source/destination ID pair; the later
             // steps depend on every copied document being in this list.
             docPairs = createDocTree(topLevelDocs, -1, newMethID, docPairs, sameDB, srcImagesPath, destImagesPath);
-            
+
+            // Null means the copy was cancelled: nothing more is imported.
+            if (docPairs == null)
+                return;
+
             // findNewID does a binary search over this list, so it must be sorted before any link,
             // related-document, index-term or special-page step looks up a new ID.
             docPairs.Sort();
@@ -1322,6 +1331,8 @@ namespace Ixbeto.DORVIZA
 				// Children are read from the source document and attached under the new copy's ID;
 				// the same docPairs list is passed down so the whole tree builds one list.
 				docPairs = createDocTree(d.GetChildren(true), newDoc.ID, newMethID, docPairs, isCore, srcImagesPath, destImagesPath);
+				if (docPairs == null)
+					return null;
 			}
 
             return docPairs;

@@ -96,10 +96,10 @@ namespace Ixbeto.DORVIZA
 			meth.DocumentID = newRoot.ID;
 			meth.Save();
 
-			DocumentBase doc = DocumentController.GetDocumentByMethodology("Introduction.htm", meth.ID, true);
+			DocumentBase doc = DocumentController.GetDocumentByMethodology("Introduction.htm", meth.ID, userDB);
 			if (doc != null)
 			{
-				Document theDoc = DocumentController.GetDocument(doc.ID);
+				Document theDoc = DocumentController.GetDocument(doc.ID, userDB);
 				theDoc.ParentID = meth.DocumentID;
 				theDoc.Save();
 			}
@@ -131,10 +131,10 @@ namespace Ixbeto.DORVIZA
 				return;
 			}
 			Methodology meth = MethodologyController.GetMethodology(Settings.SystemMethodologyID, userDB);
-			DocumentBase docParent = DocumentController.GetDocumentByMethodology("Introduction.htm", Settings.SystemMethodologyID, true);
+			DocumentBase docParent = DocumentController.GetDocumentByMethodology("Introduction.htm", Settings.SystemMethodologyID, userDB);
 			if (docParent != null)
 			{
-				Document theDoc = DocumentController.GetDocument(docParent.ID);
+				Document theDoc = DocumentController.GetDocument(docParent.ID, userDB);
 				theDoc.ParentID = doc.ID;
 				theDoc.Save();
 			}
@@ -206,7 +206,7 @@ namespace Ixbeto.DORVIZA
 			// type filter the count.
 			string sql = string.Format("select count(*) as docCount from [Document] where MethodologyID = {1} and DocumentTypeID={2} and ParentID is null",
 				parentID, methID, (int)docType);
-			IDataReader rdr = Access.ExecuteReader(sql);
+			IDataReader rdr = Access.ExecuteReader(sql, userDB);
 			rdr.Read();
 			int docCount = Convert.ToInt32(rdr["docCount"]);
 			// A section folder is made only when at least one top-level document of that type

@@ -283,8 +283,9 @@ namespace Ixbeto.DORVIZA
 
 			#region Add resource files
 			HtmlNodeCollection nodes = doc.DocumentNode.SelectNodes("//*[@background or @src]");
+			// No image: the empty list leaves the document without image links.
 			if(nodes == null)
-				return null;
+				return links;
 
 			string name;
 			HtmlAttribute att;
@@ -359,9 +360,8 @@ namespace Ixbeto.DORVIZA
 			#endregion
 
 			#region Link Document
-			// Reads with false for the user database, whatever userDB says, and saves the
-			// rewritten HTML as UTF-8.
-			Document docObj = DocumentController.GetDocument(documentID, false);
+			// Reads from the database that userDB names, and saves the rewritten HTML as UTF-8.
+			Document docObj = DocumentController.GetDocument(documentID, userDB);
 			docObj.Content = Encoding.UTF8.GetBytes(doc.DocumentNode.InnerHtml);
 			docObj.Save();
 

@@ -25,11 +25,12 @@ namespace Ixbeto.DORVIZA
 
 		public DocumentLink(int id, bool userDB)
 		{
-			// Assumes a row with this ID exists; Read's result is used without checking.
+			// Assumes a row with this ID exists; Read's result is used without checking. The flag is
+			// set first, as Read picks the database from it.
+			this.IsFromUserDB = userDB;
 			using (IDataReader rdr = this.Read(id))
 			{
 				rdr.Read();
-				this.IsFromUserDB = userDB;
 				this.Inflate(rdr);
 			}
 		}
@@ -37,7 +38,7 @@ namespace Ixbeto.DORVIZA
 		{
 			string SQL = string.Format("SELECT * FROM DocumentLink WHERE ID = {0}", id);
 
-			IDataReader rdr = Access.ExecuteReader(SQL);
+			IDataReader rdr = Access.ExecuteReader(SQL, this.IsFromUserDB);
 			return rdr;
 		}
 		internal virtual void Inflate(IDataReader data)

@@ -201,7 +201,7 @@ namespace Ixbeto.DORVIZA
 								DocumentBase document2 = null;
 								try
 								{
-									document2 = DocumentController.GetDocument(docID);
+									document2 = DocumentController.GetDocument(docID, doc.IsFromUserDB);
 								}
 								catch (DocumentNotFoundException exc)
 								{

@@ -52,8 +52,8 @@ namespace Ixbeto.DORVIZA
 		{
 			IndexTerm t = new IndexTerm();
 			t.Term = term;
-			// Saves with the parameterless overload, so userDB here does not choose the database.
-			t.Save();
+			t.IsFromUserDB = userDB;
+			t.Save(userDB);
 
 			return t;
 		}

@@ -244,6 +244,9 @@ namespace Ixbeto.DORVIZA
 				}
 			}
 
+			//Reset the connection string to the users default string
+			Access.ConnectionString = Settings.Datasource;
+
 			// ArrayList.ToArray(typeof(int)) needs every element to be a boxed int, hence the
 			// Convert.ToInt32 per row.
 			return (int[]) res.ToArray(typeof(int));
@@ -268,6 +271,9 @@ namespace Ixbeto.DORVIZA
 					res.Add(Convert.ToInt32(rows["ID"]));
 				}
 			}
+
+			//Reset the connection string to the users default string
+			Access.ConnectionString = Settings.Datasource;
 
 			return (int[]) res.ToArray(typeof(int));
 		}

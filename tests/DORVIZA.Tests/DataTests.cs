@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Text;
 using Ixbeto.DORVIZA;
+using Ixbeto.DORVIZA.Config;
 using Ixbeto.DORVIZA.Data;
 using Xunit;
 
@@ -108,6 +110,33 @@ namespace DORVIZA.Tests
 			bool externalImages;
 			string html = DocumentController.MakeHtmlEditorSafe("", "<p>See <a href=\"http://www.example.com/\">the site</a>.</p>", true, out externalImages);
 			Assert.Equal("<p>See <a href=\"http://www.example.com/\" target=\"_blank\">the site</a>.</p>", html);
+		}
+
+		[Fact]
+		public void LinksTermsAndImagesAreReadAndWrittenInTheDatabaseTheyBelongTo()
+		{
+			// The program's database, as a copy; Templates is left there alone.
+			string main = TestData.TempFile("DORVIZA.dat");
+			File.Copy(Settings.DatasourcePath, main);
+			Access.ConnectionString = Settings.ConstructExternalConnString(main);
+			DocumentController.DeleteDocument(new DocumentBase(100000003));
+			Document welcome = DocumentController.GetDocument(100000001, false);
+			DocumentLinkCollection links = DocumentLinkController.CreateForDocument(welcome, TestData.Html(welcome));
+			Assert.Equal(2, links.Count);
+			Assert.Equal(100000003, new DocumentLink(links[1].ID, false).LinkedDocumentID);
+			IndexTermController.CreateTerm("Budget", false);
+			Assert.True(IndexTermController.TermExists("Budget", false));
+			Assert.False(IndexTermController.TermExists("Budget", true));
+
+			// A user's page takes its images from its HTML, and a page without one has none.
+			File.WriteAllBytes(Path.Combine(Settings.UserHtmlResourcesPath, "pic.png"), new byte[] { 1, 2, 3 });
+			Document page = DocumentController.CreateDocument("Risk Log", 25, "Risk Log.htm", "", 100000217, ContentType.Template, 5,
+				Encoding.UTF8.GetBytes("<img src=\"pic.png\">"), "", "", true, true, true, false, false, null, true, true, true);
+			Assert.Equal(1, DocumentImageController.CreateForDocument(page, Settings.UserHtmlResourcesPath).Count);
+			Assert.Contains(Path.Combine("Resources", page.ID.ToString(), "pic.png"), TestData.Html(DocumentController.GetDocument(page.ID)));
+			page.Content = Encoding.UTF8.GetBytes("<p>none</p>");
+			Assert.Empty(DocumentImageController.CreateForDocument(page, Settings.UserHtmlResourcesPath));
+			Assert.Empty(DocumentImageController.ListForDocument(page));
 		}
 
 		[Fact]

@@ -56,6 +56,21 @@ namespace DORVIZA.Tests
 			Assert.Equal(find(newID, "Roadmap").ID, imported.DocumentID);
 			Assert.Equal(find(newID, "Roadmap").ID, imported.HomeID);
 			Assert.Equal(find(newID, "Roadmap").ID, imported.RoadmapID);
+
+			// Listing another file's pages leaves the data where they were.
+			Assert.Equal(7, MethodologyController.ListPagesFromExternalSource(source, 25).Length);
+			Assert.Equal(Settings.Datasource, Access.ConnectionString);
+			Assert.Equal(8, MethodologyController.ListAllPagesFromExternalSource(source).Length);
+			Assert.Equal(Settings.Datasource, Access.ConnectionString);
+			// A cancel while the tree is copied ends that import: here once Project Lifecycle is
+			// copied (the fifth event of that step), before its sub-page.
+			int events = 0;
+			ImportProgressEventHandler cancel = delegate(object sender, ImportProgressEventArgs e) { if (e.Status == "Building content tree" && ++events == 5) MethodologyController.Cancel = true; };
+			MethodologyController.ImportProgess += cancel;
+			try { MethodologyController.ImportMethodologies(chosen, source, Settings.UserDatasourcePath, Settings.UserHtmlResourcesPath, Settings.UserHtmlResourcesPath); }
+			finally { MethodologyController.ImportProgess -= cancel; }
+			Assert.False(MethodologyController.Cancel);
+			Assert.Equal(Settings.Datasource, Access.ConnectionString);
 		}
 
 		[Fact]
@@ -81,6 +96,12 @@ namespace DORVIZA.Tests
 				Assert.Equal(DocumentController.ListForMethodology(source.ID, false).Count, DocumentController.ListForMethodology(merged.ID, true).Count);
 				Assert.Equal(DocumentController.GetDocument(source.DocumentID, false).Name, DocumentController.GetDocument(merged.DocumentID).Name);
 			}
+
+			// A default that is the user's own survives; the system methodology still falls back.
+			Settings.DefaultMethodologyID = mine.ID;
+			MethodologyController.MergeMethodologyContent();
+			Assert.Equal(mine.ID, Settings.DefaultMethodologyID);
+			Assert.NotNull(MethodologyController.GetMethodology(Settings.SystemMethodologyID, true));
 		}
 
 		[Fact]
@@ -122,6 +143,17 @@ namespace DORVIZA.Tests
 			Assert.Equal(home.ID, DocumentController.GetDocument(100000217).ParentID);
 			Assert.Equal(-1, MethodologyController.GetMethodology(20, true).DocumentID);
 			Assert.Equal("", Settings.HiddenMethodologies);
+
+			// An older file that is not the user's own is counted in itself: its top-level
+			// Templates page gets its folder there.
+			string old = TestData.TempFile("Old.dat");
+			File.Copy(Settings.DatasourcePath, old);
+			Access.ConnectionString = Settings.ConstructExternalConnString(old);
+			Access.ExecuteNonQuery("DROP TABLE DatabaseVersion", false);
+			Access.ExecuteNonQuery("ALTER TABLE Methodology DROP COLUMN DocumentID", false);
+			Access.ExecuteNonQuery("UPDATE Document SET ParentID = NULL WHERE ID = 100000003", false);
+			DatabaseUpdateController.UpdateDatabase(false);
+			Assert.Equal("Templates", DocumentController.GetDocument(DocumentController.GetDocument(100000003, false).ParentID, false).Name);
 		}
 	}
 }
