@@ -33,8 +33,8 @@ namespace Ixbeto.DORVIZA.UI
             {
                 //  Copy the current picture to a new bitmap
                 Bitmap tempPicture = new Bitmap(currPicture);
-                //  Reference the graphics object of the current picture
-                Graphics picGraphics = Graphics.FromImage(Image);
+                //  Reference the graphics object of the copy, which any picture format allows
+                Graphics picGraphics = Graphics.FromImage(tempPicture);
                 picGraphics.Dispose();
                 tempPicture.Dispose();
             }

@@ -79,6 +79,10 @@ namespace Ixbeto.DORVIZA.UI
                 {
                     // Temporary file only, so no point reporting exception
                 }
+                catch (UnauthorizedAccessException)
+                {
+                    // A read-only or locked-down file is left as well
+                }
             }
         }
 

@@ -608,6 +608,7 @@ namespace Ixbeto.DORVIZA.UI
 			{
 				// Pages without a usable Office export are edited as HTML.
 				SectionTabsController.UpdateCurrentTab(_loadedDoc.Name, _loadedDoc.ID);
+				winWord.Hide();
 				cvHTMLReadOnly.Hide();
 				cvHTMLEditor.Show();
 				cvHTMLEditor.LoadContent(_loadedDoc, false);

@@ -486,8 +486,9 @@ namespace Ixbeto.DORVIZA.UI
 
 			// so we know that we are supposed to have an DORVIZA url 
 			// check that it is valid and that it exists, if not the
-			// trap any errors that may occur
-			string docid = open.Substring(2, 9);
+			// trap any errors that may occur; the browser gives the link's full address, and the
+			// ID follows the "[[" that starts its file name
+			string docid = System.IO.Path.GetFileName(open).Substring(2, 9);
 			if (open.IndexOf("mhtml:") == 0)
 			{
 				string fname = System.IO.Path.GetFileName(open);
@@ -765,7 +766,8 @@ namespace Ixbeto.DORVIZA.UI
 			HTMLDocument doc = (HTMLDocument)webBrowser.Document;
 			doc.createStyleSheet(Settings.ViewDefaultStylesheet, 0);
 
-			if (_loadedDoc != null)
+			// A page without content shows the empty-content page, which is never MHTML.
+			if (_loadedDoc != null && _loadedDoc.Content != null)
 			{
 				string content = System.Text.Encoding.UTF8.GetString(_loadedDoc.Content);
 				if (Utilities.IsContentMHTML(content) == true)

@@ -49,6 +49,8 @@ namespace Ixbeto.DORVIZA.UI
 		/// </summary>
 		private void bindIndexTerms(DocumentBase doc)
 		{
+			// A rebind, after a term is added or deleted, keeps the terms the user has checked.
+			IndexTermCollection checkedTerms = lvTerms.Items.Count > 0 ? getSelectedTerms() : null;
 			lvTerms.Items.Clear();
 			IndexTermCollection allTerms = IndexTermController.ListTerms();
 			IndexTermCollection docTerms = IndexTermController.GetTermsForDocument(doc);
@@ -56,6 +58,12 @@ namespace Ixbeto.DORVIZA.UI
 			{
 				IndexTermListItem li = new IndexTermListItem(term);
 				lvTerms.Items.Add(li);
+				if (checkedTerms != null)
+				{
+					checkedTerms.Sort();
+					li.Checked = checkedTerms.BinarySearch(term) >= 0;
+					continue;
+				}
 				//mark if applied
 				docTerms.Sort();
 				int found = docTerms.BinarySearch(term);

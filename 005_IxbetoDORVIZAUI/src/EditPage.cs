@@ -713,12 +713,14 @@ namespace Ixbeto.DORVIZA.UI
 						MessageBox.Show(msg, "Template failed to open", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						// The page has already been created by this point. Clearing the template
 						// and leaving saveCancelled false keeps the dialog open so Save can be
-						// clicked again without a template.
+						// clicked again without a template; that Save edits the created page.
 						saveCancelled = false;	// When we eventually get a save after the template is cleared
 												// we should go straight home
 
 						_templatePath = null;
 						txtWordFile.Clear();
+						_srcDoc = _editedDoc;
+						_newPage = false;
 					}
 				}
 			}
@@ -808,9 +810,9 @@ namespace Ixbeto.DORVIZA.UI
 						this.Cursor = Cursors.Default;
 					}
 				}
-				else if (doc.HasExportContent)
+				else if (doc.HasExportContent && _templatePath == "")
 				{
-					// No template chosen, so clear any existing export content
+					// The template was cleared, so clear the existing export content
 					DocumentController.SaveExportContent(doc, null, Path.GetExtension(_templatePath));
 				}
 			}
@@ -1097,7 +1099,8 @@ namespace Ixbeto.DORVIZA.UI
 
 		private void btnClearTemplate_Click(object sender, System.EventArgs e)
 		{
-			// An empty string and null both count as "no template" at save time.
+			// An empty string clears the page's template at save time; null, as at the start,
+			// keeps it.
 			_templatePath = "";
 			txtWordFile.Text = "";
 		}

@@ -538,7 +538,8 @@ namespace Ixbeto.DORVIZA.UI
 			outputDocids.Add(thisFileID);
 
 			string matching = null;
-			if (line.IndexOf(",pm~#") != -1)
+			// One pass for each page whose anchors the line links to.
+			while (line.IndexOf(",pm~#") != -1)
 			{
 				matching = line.Substring(line.IndexOf(",pm~#") - 9, 9);
 				outputDocids.Add(matching);
@@ -585,13 +586,13 @@ namespace Ixbeto.DORVIZA.UI
 			// strips off to find the ID.
 			while (line.IndexOf(",pm~\"") != -1)
 			{
-				string foundid = line.Substring(line.IndexOf(",pm~") - 9, 9);
+				string foundid = line.Substring(line.IndexOf(",pm~\"") - 9, 9);
                 outputDocids.Add(foundid);
 				line = line.Replace(foundid + ",pm~\"", foundid + "_content.htm?a="+foundid+"\" target=\"_top\"");
 			}
 			while (line.IndexOf(".pm~\"") != -1)
 			{
-				string foundid = line.Substring(line.IndexOf(".pm~") - 9, 9);
+				string foundid = line.Substring(line.IndexOf(".pm~\"") - 9, 9);
                 outputDocids.Add(foundid);
 				line = line.Replace(foundid+".pm~\"", foundid + "_content.htm?a="+foundid+"\" target=\"_top\"");
 			}

@@ -29,9 +29,9 @@ namespace Ixbeto.DORVIZA.UI
 		/// Signature of the native progress routine. The delegate passed in must stay referenced
 		/// until CopyFileEx returns, which cpd in Copy does.
 		/// </summary>
-		private delegate long CopyProgressDelegate(long fileSize, long bytesTsf, long streamSize, long streamBytesTsf, uint streamNumber, uint callReason, uint sourceFile, uint destFile, uint data);                                                                                                              
+		private delegate long CopyProgressDelegate(long fileSize, long bytesTsf, long streamSize, long streamBytesTsf, uint streamNumber, uint callReason, IntPtr sourceFile, IntPtr destFile, IntPtr data);                                                                                                              
 		private delegate void UpdateProgDelegate(int prog);
-		[DllImport("kernel32.dll")]static extern bool CopyFileEx(string fileName, string newFileName, CopyProgressDelegate callback, Int64 param, bool cancel, UInt32 copyFlags); 
+		[DllImport("kernel32.dll")]static extern bool CopyFileEx(string fileName, string newFileName, CopyProgressDelegate callback, IntPtr param, ref Int32 cancel, UInt32 copyFlags); 
 
 		private string _src = string.Empty;
 		private string _dest = string.Empty;
@@ -70,10 +70,12 @@ namespace Ixbeto.DORVIZA.UI
 			inf.Attributes = FileAttributes.Normal;
 
 			CopyProgressDelegate cpd = new CopyProgressDelegate(copyProgress);
+			// The copy is stopped through copyProgress, so this flag stays clear.
+			Int32 cancelFlag = 0;
 
 			try
 			{
-				bool res = CopyFileEx(_src, _dest, cpd, 0, true, 0);
+				bool res = CopyFileEx(_src, _dest, cpd, IntPtr.Zero, ref cancelFlag, 0);
 
 				// A failed or cancelled copy returns false and gives Cancel.
 				if (res)
@@ -104,7 +106,7 @@ namespace Ixbeto.DORVIZA.UI
 			Close();
 		}
 
-		private long copyProgress(long fileSize, long bytesTsf, long streamSize, long streamBytesTsf, uint streamNumber, uint callReason, uint sourceFile, uint destFile, uint data)
+		private long copyProgress(long fileSize, long bytesTsf, long streamSize, long streamBytesTsf, uint streamNumber, uint callReason, IntPtr sourceFile, IntPtr destFile, IntPtr data)
 		{
 			Application.DoEvents();
 

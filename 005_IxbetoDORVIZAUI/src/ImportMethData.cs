@@ -31,6 +31,8 @@ namespace Ixbeto.DORVIZA.UI
 		private System.Windows.Forms.ToolTip _toolTip;
 		private bool _inProgress = false;
 		private bool _duplicateNames = false;
+		// Set once the chosen methodologies are in, so a failed import is not reported as done.
+		private bool _imported = false;
 
 		// string to hold temp location of data file
 		private string _tempUserDB = string.Empty;
@@ -440,8 +442,11 @@ namespace Ixbeto.DORVIZA.UI
 			MethodInvoker invoker = new MethodInvoker(this.checkDuplicates);
 			this.Invoke(invoker,null);
 
-			invoker = new MethodInvoker(this.doMessageDelegate);
-			this.Invoke(invoker,null);
+			if(_imported)
+			{
+				invoker = new MethodInvoker(this.doMessageDelegate);
+				this.Invoke(invoker,null);
+			}
 		}
 
 		private void	doMessageDelegate()
@@ -633,6 +638,7 @@ namespace Ixbeto.DORVIZA.UI
 
 		private void	doImport()
 		{
+			_imported = false;
 			// list of images to copy over
 			ArrayList	imgIDs = new ArrayList();
 
@@ -688,6 +694,7 @@ namespace Ixbeto.DORVIZA.UI
 
 			// unhook
 			MethodologyController.ImportProgess -=new ImportProgressEventHandler(MethodologyController_ImportProgess);
+			_imported = true;
 		}
 
 		private void MethodologyController_ImportProgess(object sender, ImportProgressEventArgs e)

@@ -168,6 +168,11 @@ namespace Ixbeto.DORVIZA.UI {
 		/// default 0 to 100 bar range, so 0.42 becomes 42.
 		/// </summary>
 		private void MethodologyController_ImportProgess(object sender, Ixbeto.DORVIZA.ImportProgressEventArgs e) {
+			// The merge runs on its own thread: the controls are changed on theirs.
+			if (this.InvokeRequired) {
+				this.Invoke(new ImportProgressEventHandler(MethodologyController_ImportProgess), new object[] { sender, e });
+				return;
+			}
 			this.StatusMessage = e.Status;
 			// Convert.ToInt32 rounds to nearest rather than truncating. ProgressBar.Value throws
 			// if the result falls outside Minimum..Maximum.
@@ -187,6 +192,7 @@ namespace Ixbeto.DORVIZA.UI {
 			// Subscribed before the merge starts so that the first progress report is not missed.
 			MethodologyController.ImportProgess +=new ImportProgressEventHandler(MethodologyController_ImportProgess);
 			MethodologyController.MergeMethodologyContent();
+			MethodologyController.ImportProgess -=new ImportProgressEventHandler(MethodologyController_ImportProgess);
 			// Reached only after MergeMethodologyContent returns.
 			this.Close();
 		}

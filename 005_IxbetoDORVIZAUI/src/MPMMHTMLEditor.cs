@@ -124,7 +124,7 @@ namespace Ixbeto.DORVIZA.UI
 		/// <summary>
 		/// Populates the HTML editor window with the supplied document. If a brand new page
 		/// is to be created, set the <strong>newPage</strong> parameter to <em>true</em> and
-		/// pass a <em>null</em> reference as the <strong>doc</strong> parameter.
+		/// pass the new, unsaved document: inserting an image or a link reads its methodology.
 		/// </summary>
 		/// <param name="doc">The document who's content is to be edited</param>
 		/// <param name="newPage">A boolean value, TRUE if a new page is being created</param>

@@ -109,6 +109,7 @@ namespace Ixbeto.DORVIZA.UI
 			this.cTree.Size = new System.Drawing.Size(208, 288);
 			this.cTree.TabIndex = 1;
 			this.cTree.ContentSelected += new Ixbeto.DORVIZA.ContentSelectedEventHandler(this.cTree_ContentSelected);
+			this.cTree.ContentLoaded += new System.EventHandler(this.cTree_ContentLoaded);
 			// 
 			// PagePicker
 			// 
@@ -141,8 +142,12 @@ namespace Ixbeto.DORVIZA.UI
 		/// they show.
 		/// </summary>
 		private void cTree_ContentLoaded(object sender, EventArgs e) {
+			// A page bound before the tree loaded stays chosen, and is shown.
+			if (_selDoc != null) {
+				cTree.ExpandToDocument(_selDoc);
+			}
 			// Get the first Document
-			if (cTree.HasNodes) {
+			else if (cTree.HasNodes) {
 				cTree.SelectFirst();
 			}
 			else {

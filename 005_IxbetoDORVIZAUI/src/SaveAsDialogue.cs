@@ -235,13 +235,15 @@ namespace Ixbeto.DORVIZA.UI
             // Attached after the data source and members are set, so binding does not call the
             // handler.
             this.cbOtherMeths.SelectedValueChanged += new EventHandler(cbOtherMeths_SelectedValueChanged);
-            // The handler dereferences _selOtherMeth, so this must be set before the SelectedIndex
-            // change below can fire it.
-            this._selOtherMeth = MethodologyController.GetMethodology((int)this.cbOtherMeths.SelectedValue, true);
             if (methList.Count > 0)
             {
+                // The handler dereferences _selOtherMeth, so this must be set before the
+                // SelectedIndex change below can fire it.
+                this._selOtherMeth = MethodologyController.GetMethodology((int)this.cbOtherMeths.SelectedValue, true);
                 this.cbOtherMeths.SelectedIndex = this.cbOtherMeths.FindStringExact(((MethodologyItem)list[0]).Name);
             }
+            // Without a methodology of the user's own there is nowhere to save a copy.
+            this.btnSave.Enabled = methList.Count > 0;
         }
 
         private void cbOtherMeths_SelectedValueChanged(object sender, EventArgs e)

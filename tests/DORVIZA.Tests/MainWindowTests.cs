@@ -6,6 +6,7 @@ using DORVIZA;
 using Elrora.Licensing;
 using Ixbeto.DORVIZA;
 using Ixbeto.DORVIZA.Config;
+using Ixbeto.DORVIZA.Data;
 using Ixbeto.DORVIZA.UI;
 using Ixbeto.DORVIZA.UI.HTMLEditor;
 using Xunit;
@@ -92,6 +93,11 @@ namespace DORVIZA.Tests
 			Control link = related.Controls[0];
 			Ui.Call(link, "OnMouseUp", new MouseEventArgs(MouseButtons.Middle, 1, 1, 1, 0));
 			Assert.Equal(6, Ui.Get<SectionTabs>(_window, "_tabs").Controls.Count);
+
+			// A page without content shows the empty page.
+			Access.ExecuteNonQuery("UPDATE Document SET Content = NULL WHERE ID = 100000004");
+			select(100000004);
+			Assert.True(Ui.Until(() => Ui.Get<AxSHDocVw.AxWebBrowser>(viewer(), "webBrowser").PageText.Contains("Empty DORVIZA Document")));
 		}
 
 		[Fact]
@@ -130,6 +136,13 @@ namespace DORVIZA.Tests
 			_window = open();
 			Assert.Equal(6, Ui.Get<SectionTabs>(_window, "_tabs").Controls.Count);
 			Assert.Equal(100000001, shown());
+
+			// The browser hands over the link's full address.
+			pointAtLastLinkOfStartingOff();
+			mshtml.HTMLDocument page = (mshtml.HTMLDocument)Ui.Get<AxSHDocVw.AxWebBrowser>(viewer(), "webBrowser").Document;
+			((mshtml.HTMLAnchorElementClass)page.activeElement).href = "file://" + Path.Combine(Settings.DORVIZAAppDataPath, "[[100000002,pm~]]");
+			Ui.Call(viewer(), "menuOpenInForeground_Click", null, EventArgs.Empty);
+			Assert.Equal(100000002, shown());
 		}
 
 		[Fact]
@@ -295,6 +308,12 @@ namespace DORVIZA.Tests
 				Ui.WhenShown<EditIndexTerms>(delegate(EditIndexTerms terms)
 				{
 					Ui.Get<ListView>(terms, "lvTerms").Items[0].Checked = true;
+					// Terms made here keep the checks made before them.
+					foreach (string made in new[] { "Charter", "Budget" })
+					{
+						Ui.Get<TextBox>(terms, "txtNewTerm").Text = made;
+						Ui.Call(terms, "btnAddTerm_Click", null, EventArgs.Empty);
+					}
 					Ui.Call(terms, "btnSave_Click", null, EventArgs.Empty);
 					terms.DialogResult = DialogResult.OK;
 				});
@@ -306,16 +325,30 @@ namespace DORVIZA.Tests
 					related.AcceptButton.PerformClick();
 				});
 				Ui.Get<Button>(edit, "btnRelDocs").PerformClick();
+				// A template that can't be read leaves the page made; the next Save edits it.
+				using (new FileStream(template, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+				{
+					Ui.AnswerMessage(DialogResult.OK);
+					Ui.Get<Button>(edit, "btnSave").PerformClick();
+				}
+				edit.TemplateFileName = template;
 				Ui.Get<Button>(edit, "btnSave").PerformClick();
 			});
 			click("buttonBar_Create");
 			Document page = ContentController.CurrentDocument();
 			Assert.Equal("Project Charter", page.Name);
+			Assert.Single(DocumentController.GetDocuments("Project Charter.htm", true));
 			Assert.Equal(100000217, page.ParentID);
-			Assert.Equal("Lifecycle", IndexTermController.GetTermsForDocument(page)[0].Term);
+			IndexTermCollection terms = IndexTermController.GetTermsForDocument(page);
+			Assert.Equal("Lifecycle,Charter,Budget", terms[0].Term + "," + terms[1].Term + "," + terms[2].Term);
 			Assert.Equal(new[] { 100000005 }, page.RelatedDocumentsIDs);
 			Assert.Equal("charter template", Encoding.UTF8.GetString(page.GetExportContent()));
 			Assert.Equal("doc", page.ExportedFileExt);
+
+			// Its details edited later, the page keeps its template.
+			Ui.WhenShown<EditPage>(delegate(EditPage edit) { Ui.Get<Button>(edit, "btnSave").PerformClick(); });
+			new EditPage(page, false).ShowDialog(_window);
+			Assert.Equal("charter template", Encoding.UTF8.GetString(DocumentController.GetDocument(page.ID).GetExportContent()));
 		}
 
 		[Fact]
@@ -372,6 +405,11 @@ namespace DORVIZA.Tests
 			byte[] template = Encoding.UTF8.GetBytes("charter template");
 			Document charter = DocumentController.CreateDocument("Project Charter", 25, "Project Charter.htm", "doc", 100000217, ContentType.LifeCycle, 5,
 				template, "", "", true, true, true, false, true, template, true, true, true);
+			// Links to two pages' anchors on a line, and a link written with other quotes.
+			Document examples = DocumentController.GetDocument(100000004);
+			examples.Content = Encoding.UTF8.GetBytes("<p><a href=\"[[100000003,pm~#list]]\">a</a> <a href=\"[[100000005,pm~#top]]\">b</a></p>\n" +
+				"<p><a href='100000002.pm~'>c</a> <a href=\"100000001.pm~\">d</a></p>");
+			DocumentController.SaveDocument(examples);
 			MethodologyController.CreateMethodology("Mine", "");
 			ContentTreeController.RefreshContentTree();
 			string folder = Path.GetDirectoryName(TestData.TempFile("site"));
@@ -387,6 +425,9 @@ namespace DORVIZA.Tests
 			Assert.True(File.Exists(Path.Combine(site, "ftiens4.js")));
 			Assert.Contains("f100000217 = gFld('Roadmap', '100000217.htm')", File.ReadAllText(Path.Combine(site, "leftnav.htm")));
 			Assert.Contains("Welcome to DORVIZA", File.ReadAllText(Path.Combine(site, "100000001.htm")));
+			string links = File.ReadAllText(Path.Combine(site, "100000004.htm"));
+			Assert.Contains("href=\"100000005.htm#top\"", links);
+			Assert.Contains("href=\"100000001_content.htm?a=100000001\" target=\"_top\"", links);
 			// A page made from a Word template is shown as Word saves it, with its download button.
 			Assert.StartsWith("<div style=\"float:right;\"><a href=\"" + charter.ID + ".doc\">", File.ReadAllText(Path.Combine(site, charter.ID + ".htm")));
 			Assert.True(File.Exists(Path.Combine(folder, "Mine", "leftnav.htm")));
@@ -439,6 +480,42 @@ namespace DORVIZA.Tests
 			click("importData_Click");
 			Assert.True(reported);
 			Assert.True(stayed);
+
+			// A backup whose page image is corrupt imports nothing: its data starts with a block of
+			// no known type.
+			Methodology shared = MethodologyController.CreateMethodology("Shared Methods", "");
+			string image = Path.Combine("100000004", "plan.png");
+			Directory.CreateDirectory(Path.Combine(Settings.UserHtmlResourcesPath, "100000004"));
+			File.WriteAllBytes(Path.Combine(Settings.UserHtmlResourcesPath, image), new byte[64]);
+			Backup backup = new Backup();
+			backup.Destination = TestData.TempFile("Team.pmb");
+			backup.Create();
+			MethodologyController.DeleteMethodology(shared.ID, true);
+			byte[] zip = File.ReadAllBytes(backup.Destination);
+			int name = Encoding.ASCII.GetString(zip).IndexOf(image);
+			zip[name + image.Length + zip[name - 2]] = 7;
+			File.WriteAllBytes(backup.Destination, zip);
+			bool told = false, succeeded = false;
+			Ui.WhenShown<ImportMethData>(delegate(ImportMethData import)
+			{
+				typeof(ImportMethData).GetField("_zipLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(import, backup.Destination);
+				Ui.Get<TextBox>(import, "txtDataFile").Text = backup.Destination;
+				Ui.Call(import, "loadMeths", backup.Destination);
+				ListView list = Ui.Get<ListView>(import, "lvMeths");
+				Ui.Until(() => list.Items.Count > 0 && !Ui.Get<bool>(import, "_inProgress"));
+				foreach (ListViewItem item in list.Items)
+					item.Checked = item.Text == "Shared Methods";
+				Ui.WhenShown(delegate(Form form) { return form.GetType().Name == "MessageBoxForm"; }, delegate(Form form) { told = true; form.DialogResult = DialogResult.OK; });
+				Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning done) { succeeded = true; done.AcceptButton.PerformClick(); });
+				Ui.Call(import, "btnImport_Click", null, EventArgs.Empty);
+				Ui.Until(() => told && !Ui.Get<bool>(import, "_inProgress"));
+				DateTime settled = DateTime.Now.AddSeconds(1);
+				Ui.Until(() => succeeded || DateTime.Now > settled);
+				import.Close();
+			});
+			click("importData_Click");
+			Assert.True(told);
+			Assert.False(succeeded);
 		}
 
 		[Fact]

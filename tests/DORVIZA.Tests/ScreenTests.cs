@@ -229,13 +229,17 @@ namespace DORVIZA.Tests
 			Assert.Equal("<h1>Templates</h1><a name=\"list\"></a><p>Templates for each phase.</p>", html.InnerHtml);
 
 			source.Select(source.Text.IndexOf("Templates for"), "Templates for each phase.".Length);
+			DocumentBase offered = null;
 			Ui.WhenShown<EditPageLink>(delegate(EditPageLink dialog)
 			{
+				offered = Ui.Get<PagePicker>(dialog, "pagePicker").SelectedDocument;
 				Ui.Get<PagePicker>(dialog, "pagePicker").BindDocument(new DocumentBase(100000004));
 				dialog.AcceptButton.PerformClick();
 			});
 			Ui.Call(html, "toolbar_ButtonClick", null, new ToolBarButtonClickEventArgs(Ui.Get<ToolBarButton>(html, "btnLink")));
 			Assert.Contains("<p><a href=\"100000004.pm~\">Templates for each phase.</a></p>", html.InnerHtml);
+			// A new link is offered the first page.
+			Assert.NotNull(offered);
 
 			Ui.WhenShown<EditPageLink>(delegate(EditPageLink dialog)
 			{
@@ -261,6 +265,12 @@ namespace DORVIZA.Tests
 		[Fact]
 		public void SaveAsCopiesThePageWithItsSubPagesToTheChosenMethodology()
 		{
+			// Without a methodology of the user's own there is nowhere to save.
+			bool canSave = true;
+			Ui.WhenShown<SaveAsDialogue>(delegate(SaveAsDialogue shown) { canSave = Ui.Get<Button>(shown, "btnSave").Enabled; shown.Close(); });
+			new SaveAsDialogue(ContentType.LifeCycle).ShowDialog();
+			Assert.False(canSave);
+
 			Methodology mine = MethodologyController.CreateMethodology("Mine", "");
 			SaveAsDialogue dialog = new SaveAsDialogue(ContentType.LifeCycle);
 			Ui.WhenShown<SaveAsDialogue>(delegate(SaveAsDialogue shown)
