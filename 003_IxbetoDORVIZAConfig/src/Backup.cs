@@ -83,8 +83,9 @@ namespace Ixbeto.DORVIZA.Config
                 throw new InvalidOperationException("You must set the 'Destination' property before using this method.");
             }
 
-            // The archive is always written to Destination, and a cancel deletes that file.
-            ZipOutputStream outputStream = new ZipOutputStream(File.OpenWrite(this._backupDest));
+            // The archive is always written to Destination, replacing any file there, and a cancel
+            // deletes that file.
+            ZipOutputStream outputStream = new ZipOutputStream(File.Create(this._backupDest));
 
             // Uncompressed
             outputStream.SetLevel(0);
@@ -245,9 +246,11 @@ namespace Ixbeto.DORVIZA.Config
             {
                 InvalidBackupException ibEx =
                     new InvalidBackupException(string.Format("This backup file was created using DORVIZA {0}. Only backups from DORVIZA {1} can be restored.", backup.ZipFileComment, Settings.ProductEdition));
+                backup.Close();
                 OnBackupError(ibEx);
                 return;
             }
+            backup.Close();
 
             ZipInputStream zipinstream = new ZipInputStream(File.OpenRead(_backupDest));
             ZipEntry zipentry;
@@ -318,9 +321,14 @@ namespace Ixbeto.DORVIZA.Config
                             }
                             catch (Exception ex)
                             {
-                                // A failed write is only logged, and the loop carries on with the
-                                // next chunk.
+                                // A failed write ends the restore: what was written goes, as on a
+                                // cancel, and the error is reported.
                                 System.Console.WriteLine(ex.ToString());
+                                zipinstream.Close();
+                                fs.Close();
+                                Directory.Delete(backupDestDir, true);
+                                OnBackupError(new InvalidBackupException("An error occurred restoring the backup file", ex));
+                                return;
                             }
                         }
                         else
@@ -355,8 +363,7 @@ namespace Ixbeto.DORVIZA.Config
 
             try
             {
-                // The archive is read from Destination; zipLocation is not used here.
-                backup = new ZipFile(_backupDest);
+                backup = new ZipFile(zipLocation);
             }
             catch (Exception ex)
             {
@@ -374,7 +381,9 @@ namespace Ixbeto.DORVIZA.Config
                     ZipEntry entry = (ZipEntry)allEntries.Current;
 
                     // The first nine characters of the entry name are taken as the page folder
-                    // name, so an entry name shorter than nine characters throws here.
+                    // name; a shorter name is no page's.
+                    if (entry.Name.Length < 9)
+                        continue;
                     string folderName = entry.Name.Substring(0, 9);
                     int pageID = -1;
 
@@ -391,8 +400,8 @@ namespace Ixbeto.DORVIZA.Config
                     }
 
                     // Only extract entries in a page folder that are files
-                    // and not folders.
-                    if (pageID > -1 && entry.IsFile)
+                    // and not folders, for the pages asked for.
+                    if (pageID > -1 && entry.IsFile && Array.IndexOf(pageIDs, pageID) > -1)
                     {
                         string extractLoc = Path.Combine(extractLocation, folderName);
                         if (!Directory.Exists(extractLoc))
@@ -441,6 +450,7 @@ namespace Ixbeto.DORVIZA.Config
                     }
                 }
             }
+            backup.Close();
         }
 
         /// <summary>
@@ -508,7 +518,11 @@ namespace Ixbeto.DORVIZA.Config
                             }
                             catch (Exception ex)
                             {
+                                // An incomplete file is no data file: it goes, and the caller is told.
                                 System.Console.WriteLine(ex.ToString());
+                                sw.Close();
+                                File.Delete(fileName);
+                                throw new InvalidBackupException("An error occurred loading the backup file", ex);
                             }
                         }
                         else
@@ -519,6 +533,7 @@ namespace Ixbeto.DORVIZA.Config
                 }
 
                 sw.Close();
+                backup.Close();
 
                 // The full path of the extracted file is returned so the caller can open it.
                 return fileName;

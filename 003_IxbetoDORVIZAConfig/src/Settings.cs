@@ -589,8 +589,8 @@ namespace Ixbeto.DORVIZA.Config
         /// <summary>
         /// Only the provider and data source keys are kept; other keys are ignored. Every segment
         /// between semicolons must contain '=', so a trailing ';' or an empty segment throws. Text
-        /// after a second '=' in a segment is dropped, and the value is stored as written, quotes
-        /// included.
+        /// after a second '=' in a segment is dropped. A data source quoted as the getters write
+        /// it is stored unquoted.
         /// </summary>
         private static void deconstructConnString(string conn, Setting setting)
         {
@@ -606,12 +606,23 @@ namespace Ixbeto.DORVIZA.Config
                         setting.DataProvider = val;
                         break;
                     case "data source":
-                        setting.DatasourcePath = val;
+                        setting.DatasourcePath = unquote(val);
                         break;
                 }
             }
         }
         
+        /// <summary>
+        /// Undoes the quoting of constructConnString: the surrounding quotes go, and doubled quotes
+        /// are single again.
+        /// </summary>
+        private static string unquote(string val)
+        {
+            if (val.Length > 1 && val.StartsWith("'") && val.EndsWith("'"))
+                return val.Substring(1, val.Length - 2).Replace("''", "'");
+            return val;
+        }
+
         /// <summary>
         /// This follows the same parsing rules as deconstructConnString, but the data source goes
         /// to UserDatasourcePath.
@@ -630,7 +641,7 @@ namespace Ixbeto.DORVIZA.Config
                         setting.DataProvider = val;
                         break;
                     case "data source":
-                        setting.UserDatasourcePath = val;
+                        setting.UserDatasourcePath = unquote(val);
                         break;
                 }
             }

@@ -25,8 +25,14 @@ namespace DORVIZA.Tests
 			Directory.CreateDirectory(resources);
 			File.WriteAllText(Path.Combine(resources, "logo.gif"), "GIF");
 			Directory.CreateDirectory(Path.Combine(Settings.UserHtmlResourcesPath, "notapage"));
+			Directory.CreateDirectory(Settings.GetResourcesDir(100000002));
+			File.WriteAllText(Path.Combine(Settings.GetResourcesDir(100000002), "plan.gif"), "GIF");
+			Directory.CreateDirectory(Path.Combine(Settings.UserHtmlResourcesPath, "12"));
+			File.WriteAllText(Path.Combine(Settings.UserHtmlResourcesPath, "12", "a.gif"), "GIF");
 			Backup backup = new Backup();
 			backup.Destination = TestData.TempFile("Saved.pmb");
+			// A larger file left where the backup goes is replaced.
+			File.WriteAllBytes(backup.Destination, new byte[2000000]);
 			backup.Create();
 
 			Backup restore = new Backup();
@@ -36,6 +42,11 @@ namespace DORVIZA.Tests
 			Assert.Equal(File.ReadAllBytes(Settings.UserDatasourcePath), File.ReadAllBytes(Path.Combine(Settings.TempRestorePath, "Saved.dat")));
 			Assert.Equal("GIF", File.ReadAllText(Path.Combine(Settings.TempRestorePath, "100000001", "logo.gif")));
 			Assert.False(Directory.Exists(Path.Combine(Settings.TempRestorePath, "notapage")));
+
+			// The images of the pages asked for are taken from the archive named.
+			string images = Path.GetDirectoryName(TestData.TempFile("images"));
+			new Backup().ExtractImages(new[] { 100000001 }, backup.Destination, images);
+			Assert.Equal(new[] { Path.Combine(images, "100000001") }, Directory.GetDirectories(images));
 		}
 
 		[Fact]
@@ -74,6 +85,10 @@ namespace DORVIZA.Tests
 			Assert.Equal("import=False copy=True compress=False", flags(plain));
 			Assert.Equal(Path.Combine(Path.GetDirectoryName(TestData.ExePath), "DORVIZA.dat"), Settings.DatasourcePath);
 			Assert.True(File.Exists(Settings.DatasourcePath));
+			// A connection string as the settings write it is read back as it was.
+			string user = Settings.UserDatasource;
+			Settings.UserDatasource = user;
+			Assert.Equal(user, Settings.UserDatasource);
 
 			Settings.CopyTemplateDB();
 			Assert.Equal("import=False copy=False compress=False", flags(plain));

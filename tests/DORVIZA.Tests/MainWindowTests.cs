@@ -484,8 +484,8 @@ namespace DORVIZA.Tests
 			// A backup whose page image is corrupt imports nothing: its data starts with a block of
 			// no known type.
 			Methodology shared = MethodologyController.CreateMethodology("Shared Methods", "");
-			string image = Path.Combine("100000004", "plan.png");
-			Directory.CreateDirectory(Path.Combine(Settings.UserHtmlResourcesPath, "100000004"));
+			string image = Path.Combine(shared.DocumentID.ToString(), "plan.png");
+			Directory.CreateDirectory(Settings.GetResourcesDir(shared.DocumentID));
 			File.WriteAllBytes(Path.Combine(Settings.UserHtmlResourcesPath, image), new byte[64]);
 			Backup backup = new Backup();
 			backup.Destination = TestData.TempFile("Team.pmb");
