@@ -510,6 +510,8 @@ namespace Ixbeto.DORVIZA.UI
 			}
 			else
 			{
+				// The page carries the imported Office file, which Word opens before the save.
+				winWord.LoadDORVIZADocument(_loadedDoc);
 				winWord.Show();
 				cvHTMLReadOnly.Hide();
 				cvHTMLEditor.Hide();

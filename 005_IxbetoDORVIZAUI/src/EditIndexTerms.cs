@@ -338,7 +338,7 @@ namespace Ixbeto.DORVIZA.UI
 			if (IndexTermController.TermExists(termName, true))
 			{
 				MessageBox.Show("That index term already exists in the database.");
-				lvTerms.Items[e.Item].Text = termName;
+				lvTerms.Items[e.Item].Text = ((IndexTermListItem)lvTerms.Items[e.Item]).Term.Term;
 				e.CancelEdit = true;
 				return;
 			}

@@ -786,7 +786,7 @@ namespace Ixbeto.DORVIZA.UI
 
 					try
 					{
-						FileStream fs = File.Open(_templatePath, FileMode.Open);
+						FileStream fs = File.OpenRead(_templatePath);
 						BinaryReader r = new BinaryReader(fs);
 						byte[] wordData = r.ReadBytes(Convert.ToInt32(fs.Length));
 						fs.Close();

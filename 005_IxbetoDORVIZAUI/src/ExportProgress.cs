@@ -756,6 +756,9 @@ namespace Ixbeto.DORVIZA.UI
 					createContentFile(location, d.Name, d.ID.ToString() + ".htm", d.ID.ToString() + "_content.htm");
 
 					Document curDoc = DocumentController.GetDocument(d.ID, true);
+					// A page whose template can't be exported goes out as a page without one, so
+					// that its file is there.
+					bool exported = false;
 					if (((DocumentBase)curDoc).HasExportContent)
 					{
 						try
@@ -765,8 +768,8 @@ namespace Ixbeto.DORVIZA.UI
                                 string exportedFileLocation = Path.Combine(location, ((DocumentBase)curDoc).ID.ToString() + "." + curDoc.ExportedFileExt);
                                 DocumentController.ExportDocument(curDoc, exportedFileLocation);
                                 // This step must produce ID.htm. insertDownloadButton opens it
-                                // with FileMode.Open and throws if it is missing, and the empty
-                                // catch below then swallows that.
+                                // with FileMode.Open and throws if it is missing, and the page is
+                                // then written as one without a template.
                                 Utilities.SaveContentForExport(curDoc, exportedFileLocation, Path.Combine(location, ((DocumentBase)curDoc).ID.ToString() + ".htm"));
 
 								insertDownloadButton(curDoc, location);
@@ -787,10 +790,14 @@ namespace Ixbeto.DORVIZA.UI
 								DocumentController.ExportDocument(curDoc, exportedFileLocation);	
 								insertDownloadButton(curDoc, location);
 							}				
+							exported = true;
 						}
-						catch (Exception) { }
+						catch (Exception ex)
+						{
+							System.Diagnostics.Trace.WriteLine(ex.ToString());
+						}
 					}
-					else
+					if (!exported)
 					{
 						//just write the content
 						StreamWriter sw = new StreamWriter(Path.Combine(location, curDoc.ID.ToString() + ".htm"));

@@ -72,6 +72,7 @@ namespace Ixbeto.DORVIZA.UI
 			CopyProgressDelegate cpd = new CopyProgressDelegate(copyProgress);
 			// The copy is stopped through copyProgress, so this flag stays clear.
 			Int32 cancelFlag = 0;
+			DialogResult result = DialogResult.None;
 
 			try
 			{
@@ -80,17 +81,20 @@ namespace Ixbeto.DORVIZA.UI
 				// A failed or cancelled copy returns false and gives Cancel.
 				if (res)
 				{
-					DialogResult = DialogResult.OK;
+					result = DialogResult.OK;
 				}
 				else
 				{
-					DialogResult = DialogResult.Cancel;
+					result = DialogResult.Cancel;
 				}
 			}
 			catch (Exception e)
 			{
 				System.Diagnostics.Trace.WriteLine(e.ToString());
 			}
+
+			// The source gets its own attributes back.
+			inf.Attributes = fileAttributes;
 
 			//clear the attributes of the user data source
 			if (_src.ToLower() == Settings.UserDatasourcePath.ToLower())
@@ -103,7 +107,8 @@ namespace Ixbeto.DORVIZA.UI
 				System.IO.File.SetAttributes(_dest, 0);
 			}
 
-			Close();
+			// The copy runs on its own thread: the result is given and the form closed on the form's.
+			Invoke(new MethodInvoker(delegate { DialogResult = result; Close(); }));
 		}
 
 		private long copyProgress(long fileSize, long bytesTsf, long streamSize, long streamBytesTsf, uint streamNumber, uint callReason, IntPtr sourceFile, IntPtr destFile, IntPtr data)

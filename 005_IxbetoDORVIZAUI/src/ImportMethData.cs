@@ -319,13 +319,18 @@ namespace Ixbeto.DORVIZA.UI
 			// methodologies are listed and their names checked.
 			DocumentController.ConnectionString = Settings.ConstructExternalConnString(_tempUserDB);
 
-			if(DatabaseUpdateController.IsDatabaseUpdateRequired(false))
+			try
 			{
-				DatabaseUpdateController.UpdateDatabase(false); 
+				if(DatabaseUpdateController.IsDatabaseUpdateRequired(false))
+				{
+					DatabaseUpdateController.UpdateDatabase(false); 
+				}
 			}
-
-			// reset connstring
-			DocumentController.ConnectionString = dConn;
+			finally
+			{
+				// reset connstring, also when the update fails
+				DocumentController.ConnectionString = dConn;
+			}
 
 			// list from Methodology Controller
 			MethodologyCollection col = MethodologyController.ListFromExternalSource(_tempUserDB);
@@ -399,9 +404,10 @@ namespace Ixbeto.DORVIZA.UI
 			{
 				_tempUserDB = d.EndInvoke(ar);
 			}
-			catch (InvalidBackupException ex)
+			catch (Exception ex)
 			{
-				_readError = ex;
+				// A file that is no archive, or whose data can't be read, is reported alike.
+				_readError = ex as InvalidBackupException ?? new InvalidBackupException("An error occurred loading the backup file", ex);
 			}
 
 			// update UI; a file that is not a data file is reported instead
@@ -409,8 +415,16 @@ namespace Ixbeto.DORVIZA.UI
 			if (_readError != null)
 				invoker = new MethodInvoker(showReadError);
 			// The list must be filled before toggleUI(true), which resets the font of every item
-			// and clears _inProgress.
-			this.Invoke(invoker,null);
+			// and clears _inProgress. A data file that can't be brought up to date is reported.
+			try
+			{
+				this.Invoke(invoker,null);
+			}
+			catch (Exception ex)
+			{
+				_readError = new InvalidBackupException("An error occurred loading the backup file", ex);
+				this.Invoke(new MethodInvoker(showReadError),null);
+			}
 
 			ToggleUIDelegate	t = new ToggleUIDelegate(this.toggleUI);
 			this.Invoke(t,new object[] {true});
@@ -433,6 +447,17 @@ namespace Ixbeto.DORVIZA.UI
 
 		private void	finishImport(IAsyncResult ar)
 		{
+			// An import that failed is reported, and the data are the application's own again.
+			try
+			{
+				((MethodInvoker)((AsyncResult)ar).AsyncDelegate).EndInvoke(ar);
+			}
+			catch (Exception ex)
+			{
+				MethodologyController.ResetDatasources();
+				this.Invoke(new MethodInvoker(delegate { ErrorDisplay.ShowError(ex); }),null);
+			}
+
 			ToggleUIDelegate	t = new ToggleUIDelegate(this.toggleUI);
 			// Duplicates are checked again after the import because the imported names now exist
 			// in the application. Importing the same items again is then refused until they are
@@ -533,7 +558,8 @@ namespace Ixbeto.DORVIZA.UI
 				_zipLocation = txtDataFile.Text;
 				loadMeths(txtDataFile.Text);
 
-				btnImport.Enabled = true;
+				// Import waits for the file to be read.
+				btnImport.Enabled = !_inProgress;
 			}
 		}
 
@@ -690,10 +716,15 @@ namespace Ixbeto.DORVIZA.UI
 			// wire hookup the import event
 			MethodologyController.ImportProgess +=new ImportProgressEventHandler(MethodologyController_ImportProgess);
 
-			MethodologyController.ImportMethodologies(_selMeths,_tempUserDB,Settings.UserDatasourcePath, _tempLoc, Settings.UserHtmlResourcesPath);
-
-			// unhook
-			MethodologyController.ImportProgess -=new ImportProgressEventHandler(MethodologyController_ImportProgess);
+			try
+			{
+				MethodologyController.ImportMethodologies(_selMeths,_tempUserDB,Settings.UserDatasourcePath, _tempLoc, Settings.UserHtmlResourcesPath);
+			}
+			finally
+			{
+				// unhook, also when the import fails
+				MethodologyController.ImportProgess -=new ImportProgressEventHandler(MethodologyController_ImportProgess);
+			}
 			_imported = true;
 		}
 

@@ -193,8 +193,8 @@ namespace Ixbeto.DORVIZA.UI {
 			MethodologyController.ImportProgess +=new ImportProgressEventHandler(MethodologyController_ImportProgess);
 			MethodologyController.MergeMethodologyContent();
 			MethodologyController.ImportProgess -=new ImportProgressEventHandler(MethodologyController_ImportProgess);
-			// Reached only after MergeMethodologyContent returns.
-			this.Close();
+			// Reached only after MergeMethodologyContent returns; the form is closed on its own thread.
+			this.Invoke(new System.Windows.Forms.MethodInvoker(this.Close));
 		}
 
 	}

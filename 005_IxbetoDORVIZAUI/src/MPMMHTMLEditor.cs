@@ -159,9 +159,9 @@ namespace Ixbeto.DORVIZA.UI
 			}
 			// A new page will just show a blank canvas!
 			else {
-				// A new page skips the stylesheet and lock settings, so IsLockedDown keeps
-				// whatever value it held before.
+				// A new page skips the stylesheet, and is the user's to edit.
 				htmlEd.InnerHtml = "";
+				htmlEd.IsLockedDown = false;
 			}
 		}
 

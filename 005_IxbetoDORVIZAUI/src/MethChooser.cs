@@ -253,6 +253,9 @@ namespace Ixbeto.DORVIZA.UI
         {
             Methodology m = this.getSelected();
             string warning = string.Empty;
+            // With nothing selected there is nothing to remove.
+            if (m == null)
+                return;
 
             if (m.IsCore)
             {
@@ -298,6 +301,9 @@ namespace Ixbeto.DORVIZA.UI
         {
             #region UI
             Methodology m = getSelected();
+            // With nothing selected there is nothing to duplicate.
+            if (m == null)
+                return;
 
             bool proceed = true;
             if (!Settings.IgnoreDuplicateMethodologyWarning)
@@ -432,6 +438,7 @@ namespace Ixbeto.DORVIZA.UI
                 MethManager mm = new MethManager(m);
                 mm.MethodologyChanged += new MethodologyChangedEventHandler(mm_MethodologyChanged);
                 mm.ShowDialog(this);
+                mm.Dispose();
                 _updateRequired = true;
             }
         }
@@ -508,6 +515,10 @@ namespace Ixbeto.DORVIZA.UI
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(ex.ToString());
+                // A failed copy is shown, and the window is given back.
+                MethodologyController.ResetDatasources();
+                this.Invoke(new MethodInvoker(delegate { toggleUI(true); toggleProgBar(false); toggleForCore(); Elrora.Licensing.UI.ErrorDisplay.ShowError(ex); }));
+                this._inProcess = false;
             }
         }
 
@@ -542,6 +553,9 @@ namespace Ixbeto.DORVIZA.UI
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(ex.ToString());
+                // A failed delete is shown, and the window is given back.
+                this.Invoke(new MethodInvoker(delegate { toggleUI(true); toggleProgBar(false); toggleForCore(); Elrora.Licensing.UI.ErrorDisplay.ShowError(ex); }));
+                this._inProcess = false;
             }
         }
 
@@ -605,6 +619,7 @@ namespace Ixbeto.DORVIZA.UI
             // Set only once the name is settled. The early return above must leave this false, or
             // the window could never close.
             this._inProcess = true;
+            _updateRequired = true;
 
             AsyncCallback callback = new AsyncCallback(afterProcess);
             ShowProgress.CreateMethodologyDelegate asyncDelegate = new ShowProgress.CreateMethodologyDelegate(MethodologyController.CreateMethodology);

@@ -74,7 +74,7 @@ namespace Ixbeto.DORVIZA.UI
             _selMeth = m;
             InitializeComponent();
             // Subscribes to a static event, so this form's progress bar reacts to every page the
-            // controller processes while the form is alive.
+            // controller processes while the form is alive; Dispose lets go of it.
             DocumentController.Progress += new PageProcessedEventHandler(DocumentController_PageProcessed);
         }
 
@@ -811,6 +811,7 @@ namespace Ixbeto.DORVIZA.UI
 		{
 			if (disposing)
 			{
+				DocumentController.Progress -= new PageProcessedEventHandler(DocumentController_PageProcessed);
 				if (components != null)
 				{
 					components.Dispose();

@@ -95,7 +95,10 @@ namespace Ixbeto.DORVIZA.UI
 		/// </summary>
 		public static void Remove(ContentNode node)
 		{
-			ArrayList.Synchronized(_nodeRegister).Remove(node);
+			// The register holds an entry per type: a removed node is no longer its selection.
+			foreach(NodeContentType c in ArrayList.Synchronized(_nodeRegister))
+				if (c.SelectedNode == node)
+					c.SelectedNode = null;
 		}
 
 		/// <summary>

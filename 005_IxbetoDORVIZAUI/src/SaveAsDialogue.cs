@@ -257,8 +257,7 @@ namespace Ixbeto.DORVIZA.UI
         {
             ContentTypeDisplayName[] conTypes = DocumentBase.GetContentTypeDisplayNamesByType(Ixbeto.DORVIZA.Config.Settings.ProductEdition, isTemplate);
 
-            // The handler is attached after binding, so this default stays in DocumentType until
-            // the user changes the area, even if the first listed area differs.
+            // This default stands when no area is listed; else the area shown first is taken.
             if (isTemplate)
                 _selOtherDocType = ContentType.Template;
             else
@@ -267,6 +266,8 @@ namespace Ixbeto.DORVIZA.UI
             this.cbOtherDocType.DataSource = conTypes;
             this.cbOtherDocType.DisplayMember = "DisplayName";
             this.cbOtherDocType.ValueMember = "DocType";
+            if (this.cbOtherDocType.SelectedValue is ContentType)
+                _selOtherDocType = (ContentType)this.cbOtherDocType.SelectedValue;
             this.cbOtherDocType.SelectedIndexChanged += new EventHandler(cbOtherDocType_SelectedIndexChanged);
         }
 

@@ -369,6 +369,49 @@ namespace DORVIZA.Tests
 			ContentNode[] nodes = ContentTreeController.GetNodes();
 			Assert.Equal("Project X", nodes[nodes.Length - 1].Text);
 			int created = nodes[nodes.Length - 1].NodeMethodology.ID;
+			// The closed manager no longer follows page work.
+			Delegate progress = (Delegate)typeof(DocumentController).GetField("Progress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			Assert.DoesNotContain(progress == null ? new Delegate[0] : progress.GetInvocationList(), h => h.Target is MethManager);
+
+			// With nothing selected, Delete and Duplicate do nothing; a duplicate shows in the tree.
+			Ui.WhenShown<MethChooser>(delegate(MethChooser chooser)
+			{
+				ListBox list = Ui.Get<ListBox>(chooser, "lbMeths");
+				list.SelectedIndex = -1;
+				Ui.Call(chooser, "btnRemove_Click", null, EventArgs.Empty);
+				Ui.Call(chooser, "btnDuplicate_Click", null, EventArgs.Empty);
+				list.SelectedIndex = list.FindStringExact("Project X");
+				Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning warning) { warning.AcceptButton.PerformClick(); });
+				Ui.Call(chooser, "btnDuplicate_Click", null, EventArgs.Empty);
+				Ui.Until(() => !Ui.Get<bool>(chooser, "_inProcess"));
+				chooser.Close();
+			});
+			click("manageMethodologies_Click");
+			ContentNode copy = ContentTreeController.GetNodes()[ContentTreeController.GetNodes().Length - 1];
+			Assert.Equal("Project X copy (1)", copy.Text);
+
+			// A methodology that another user removed meanwhile can't be copied or removed: that is
+			// shown, and the window is given back.
+			int shown = 0;
+			bool usable = false;
+			Ui.WhenShown<MethChooser>(delegate(MethChooser chooser)
+			{
+				ListBox list = Ui.Get<ListBox>(chooser, "lbMeths");
+				list.SelectedIndex = list.FindStringExact("Project X copy (1)");
+				MethodologyController.DeleteMethodology(copy.NodeMethodology.ID, true);
+				foreach (string button in new[] { "btnDuplicate_Click", "btnRemove_Click" })
+				{
+					Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning warning) { warning.AcceptButton.PerformClick(); });
+					Ui.WhenShown<Elrora.Licensing.UI.ErrorDisplay>(delegate(Elrora.Licensing.UI.ErrorDisplay error) { shown++; error.Close(); });
+					Ui.Call(chooser, button, null, EventArgs.Empty);
+					Ui.Until(() => !Ui.Get<bool>(chooser, "_inProcess"));
+				}
+				usable = Ui.Get<Button>(chooser, "btnDone").Enabled;
+				chooser.Close();
+			});
+			click("manageMethodologies_Click");
+			Assert.Equal(2, shown);
+			Assert.True(usable);
 			MenuControllerEx.CreateFavouritesMenuItem(nodes[nodes.Length - 1].NodeContent.ID);
 
 			Ui.WhenShown<MethChooser>(delegate(MethChooser chooser)
@@ -410,6 +453,10 @@ namespace DORVIZA.Tests
 			examples.Content = Encoding.UTF8.GetBytes("<p><a href=\"[[100000003,pm~#list]]\">a</a> <a href=\"[[100000005,pm~#top]]\">b</a></p>\n" +
 				"<p><a href='100000002.pm~'>c</a> <a href=\"100000001.pm~\">d</a></p>");
 			DocumentController.SaveDocument(examples);
+			// A page whose stored template is gone goes out as a page.
+			Document plan = DocumentController.CreateDocument("Risk Plan", 25, "Risk Plan.htm", "doc", 100000217, ContentType.LifeCycle, 6,
+				Encoding.UTF8.GetBytes("<p>Plan the risks</p>"), "", "", true, true, true, false, true, template, true, true, true);
+			Access.ExecuteNonQuery("DELETE FROM ExportDocument WHERE DocumentID = " + plan.ID);
 			MethodologyController.CreateMethodology("Mine", "");
 			ContentTreeController.RefreshContentTree();
 			string folder = Path.GetDirectoryName(TestData.TempFile("site"));
@@ -431,6 +478,7 @@ namespace DORVIZA.Tests
 			// A page made from a Word template is shown as Word saves it, with its download button.
 			Assert.StartsWith("<div style=\"float:right;\"><a href=\"" + charter.ID + ".doc\">", File.ReadAllText(Path.Combine(site, charter.ID + ".htm")));
 			Assert.True(File.Exists(Path.Combine(folder, "Mine", "leftnav.htm")));
+			Assert.Contains("Plan the risks", File.ReadAllText(Path.Combine(site, plan.ID + ".htm")));
 		}
 
 		[Fact]
@@ -458,64 +506,126 @@ namespace DORVIZA.Tests
 			ContentNode[] nodes = ContentTreeController.GetNodes();
 			Assert.Equal("Shared Methods", nodes[nodes.Length - 1].Text);
 
-			click("updateContent_Click");
+			// The merge runs on a thread of its own, which leaves the window's controls to it.
+			Control.CheckForIllegalCrossThreadCalls = true;
+			try { click("updateContent_Click"); }
+			finally { Control.CheckForIllegalCrossThreadCalls = false; }
 			Assert.Null(MethodologyController.GetMethodology(25, true));
 			Assert.Equal(3, ContentTreeController.GetNodes().Length);
 		}
 
+		// A data file of the user's data holding "Shared Methods", which is then gone from them:
+		// spoil changes its database first; with an image, a page image that can't be read.
+		private static string teamFile(string spoil, bool corruptImage)
+		{
+			Methodology shared = MethodologyController.CreateMethodology("Shared Methods", "");
+			string folder = Path.GetDirectoryName(TestData.TempFile("team"));
+			string db = Path.Combine(folder, "DORVIZAUser.dat");
+			File.Copy(Settings.UserDatasourcePath, db);
+			MethodologyController.DeleteMethodology(shared.ID, true);
+			if (spoil != null)
+			{
+				Access.ConnectionString = Settings.ConstructExternalConnString(db);
+				Access.ExecuteNonQuery(spoil, false);
+				MethodologyController.ResetDatasources();
+			}
+			string image = Path.Combine(shared.DocumentID.ToString(), "plan.png");
+			if (corruptImage)
+			{
+				Directory.CreateDirectory(Path.Combine(folder, shared.DocumentID.ToString()));
+				File.WriteAllBytes(Path.Combine(folder, image), new byte[64]);
+			}
+			Backup backup = new Backup();
+			backup.Destination = TestData.TempFile("Team.mpm");
+			backup.CreateExport(db);
+			if (corruptImage)
+				corrupt(backup.Destination, image);
+			return backup.Destination;
+		}
+
+		// The entry's data start with a block of no known type.
+		private static void corrupt(string file, string entry)
+		{
+			byte[] zip = File.ReadAllBytes(file);
+			int name = Encoding.ASCII.GetString(zip).IndexOf(entry);
+			zip[name + entry.Length + zip[name - 2]] = 7;
+			File.WriteAllBytes(file, zip);
+		}
+
+		// Opens Import Methodology Data on a file and, when asked, imports "Shared Methods" from it:
+		// whether a problem was reported, the import said to be done, and the dialog left usable.
+		private bool[] importFrom(string file, bool import)
+		{
+			bool reported = false, succeeded = false, usable = false;
+			Ui.WhenShown<ImportMethData>(delegate(ImportMethData dialog)
+			{
+				System.Windows.Forms.Timer problem = Ui.WhenShown(delegate(Form form) { return form is Elrora.Licensing.UI.ErrorDisplay || form.GetType().Name == "MessageBoxForm"; },
+					delegate(Form form) { reported = true; form.Close(); });
+				System.Windows.Forms.Timer done = Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning shown) { succeeded = true; shown.AcceptButton.PerformClick(); });
+				typeof(ImportMethData).GetField("_zipLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, file);
+				Ui.Get<TextBox>(dialog, "txtDataFile").Text = file;
+				Ui.Call(dialog, "loadMeths", file);
+				ListView list = Ui.Get<ListView>(dialog, "lvMeths");
+				Ui.Until(() => (reported || list.Items.Count > 0) && !Ui.Get<bool>(dialog, "_inProgress"));
+				if (import && !reported)
+				{
+					foreach (ListViewItem item in list.Items)
+						item.Checked = item.Text == "Shared Methods";
+					Ui.Call(dialog, "btnImport_Click", null, EventArgs.Empty);
+					Ui.Until(() => !Ui.Get<bool>(dialog, "_inProgress"));
+				}
+				DateTime settled = DateTime.Now.AddSeconds(1);
+				Ui.Until(() => succeeded || DateTime.Now > settled);
+				problem.Dispose();
+				done.Dispose();
+				usable = dialog.Visible && !Ui.Get<bool>(dialog, "_inProgress");
+				dialog.Close();
+			});
+			click("importData_Click");
+			return new[] { reported, succeeded, usable };
+		}
+
 		[Fact]
-		public void AFileThatIsNotADataFileIsReportedAndTheImportDialogStaysOpen()
+		public void FilesThatCannotBeImportedAreReportedAndTheImportDialogStaysUsable()
 		{
 			string notes = TestData.TempFile("notes.txt");
 			File.WriteAllText(notes, "just notes");
-			bool reported = false, stayed = false;
-			Ui.WhenShown<ImportMethData>(delegate(ImportMethData import)
-			{
-				Ui.WhenShown<Elrora.Licensing.UI.ErrorDisplay>(delegate(Elrora.Licensing.UI.ErrorDisplay error) { reported = true; error.Close(); });
-				Ui.Call(import, "loadMeths", notes);
-				Ui.Until(() => reported && !Ui.Get<bool>(import, "_inProgress"));
-				stayed = import.Visible;
-				import.Close();
-			});
-			click("importData_Click");
-			Assert.True(reported);
-			Assert.True(stayed);
+			Assert.Equal(new[] { true, false, true }, importFrom(notes, false));
 
-			// A backup whose page image is corrupt imports nothing: its data starts with a block of
-			// no known type.
-			Methodology shared = MethodologyController.CreateMethodology("Shared Methods", "");
-			string image = Path.Combine(shared.DocumentID.ToString(), "plan.png");
-			Directory.CreateDirectory(Settings.GetResourcesDir(shared.DocumentID));
-			File.WriteAllBytes(Path.Combine(Settings.UserHtmlResourcesPath, image), new byte[64]);
-			Backup backup = new Backup();
-			backup.Destination = TestData.TempFile("Team.pmb");
-			backup.Create();
-			MethodologyController.DeleteMethodology(shared.ID, true);
-			byte[] zip = File.ReadAllBytes(backup.Destination);
-			int name = Encoding.ASCII.GetString(zip).IndexOf(image);
-			zip[name + image.Length + zip[name - 2]] = 7;
-			File.WriteAllBytes(backup.Destination, zip);
-			bool told = false, succeeded = false;
-			Ui.WhenShown<ImportMethData>(delegate(ImportMethData import)
+			// A data file whose database can't be read, or brought up to date.
+			string unreadable = teamFile(null, false);
+			corrupt(unreadable, "DORVIZAUser.dat");
+			Assert.Equal(new[] { true, false, true }, importFrom(unreadable, false));
+			Assert.Equal(new[] { true, false, true }, importFrom(teamFile("DROP TABLE DatabaseVersion", false), false));
+			Assert.Equal(Settings.Datasource, Access.ConnectionString);
+
+			// One whose page image can't be read, or whose methodology can't be copied, imports
+			// nothing and is not said to be done.
+			Assert.Equal(new[] { true, false, true }, importFrom(teamFile(null, true), true));
+			Assert.Equal(new[] { true, false, true }, importFrom(teamFile("DROP TABLE RelatedDocument", false), true));
+			Assert.Equal(Settings.Datasource, Access.ConnectionString);
+
+			// Import waits while a chosen file is read.
+			bool importWhileReading = true;
+			string good = teamFile(null, false);
+			Ui.WhenShown<ImportMethData>(delegate(ImportMethData dialog)
 			{
-				typeof(ImportMethData).GetField("_zipLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(import, backup.Destination);
-				Ui.Get<TextBox>(import, "txtDataFile").Text = backup.Destination;
-				Ui.Call(import, "loadMeths", backup.Destination);
-				ListView list = Ui.Get<ListView>(import, "lvMeths");
-				Ui.Until(() => list.Items.Count > 0 && !Ui.Get<bool>(import, "_inProgress"));
-				foreach (ListViewItem item in list.Items)
-					item.Checked = item.Text == "Shared Methods";
-				Ui.WhenShown(delegate(Form form) { return form.GetType().Name == "MessageBoxForm"; }, delegate(Form form) { told = true; form.DialogResult = DialogResult.OK; });
-				Ui.WhenShown<OptionalWarning>(delegate(OptionalWarning done) { succeeded = true; done.AcceptButton.PerformClick(); });
-				Ui.Call(import, "btnImport_Click", null, EventArgs.Empty);
-				Ui.Until(() => told && !Ui.Get<bool>(import, "_inProgress"));
-				DateTime settled = DateTime.Now.AddSeconds(1);
-				Ui.Until(() => succeeded || DateTime.Now > settled);
-				import.Close();
+				Ui.WhenShown(delegate(Form form) { return form.Text == "Import DORVIZA Data"; }, delegate(Form form)
+				{
+					foreach (Control c in form.Controls)
+						if (c.GetType() == typeof(ComboBox) && !c.Text.StartsWith("DORVIZA "))
+							c.Text = good;
+					foreach (Control c in form.Controls)
+						if (c is Button && c.Text.Replace("&", "") == "Open")
+							((Button)c).PerformClick();
+				});
+				Ui.Call(dialog, "btnBrowse_Click", null, EventArgs.Empty);
+				importWhileReading = Ui.Get<Button>(dialog, "btnImport").Enabled;
+				Ui.Until(() => !Ui.Get<bool>(dialog, "_inProgress"));
+				dialog.Close();
 			});
 			click("importData_Click");
-			Assert.True(told);
-			Assert.False(succeeded);
+			Assert.False(importWhileReading);
 		}
 
 		[Fact]

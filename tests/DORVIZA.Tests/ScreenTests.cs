@@ -266,10 +266,14 @@ namespace DORVIZA.Tests
 		public void SaveAsCopiesThePageWithItsSubPagesToTheChosenMethodology()
 		{
 			// Without a methodology of the user's own there is nowhere to save.
+			// The area it takes is the one it shows.
 			bool canSave = true;
-			Ui.WhenShown<SaveAsDialogue>(delegate(SaveAsDialogue shown) { canSave = Ui.Get<Button>(shown, "btnSave").Enabled; shown.Close(); });
-			new SaveAsDialogue(ContentType.LifeCycle).ShowDialog();
+			object area = null;
+			Ui.WhenShown<SaveAsDialogue>(delegate(SaveAsDialogue shown) { canSave = Ui.Get<Button>(shown, "btnSave").Enabled; area = Ui.Get<ComboBox>(shown, "cbOtherDocType").SelectedValue; shown.Close(); });
+			SaveAsDialogue none = new SaveAsDialogue(ContentType.LifeCycle);
+			none.ShowDialog();
 			Assert.False(canSave);
+			Assert.Equal(area, none.DocumentType);
 
 			Methodology mine = MethodologyController.CreateMethodology("Mine", "");
 			SaveAsDialogue dialog = new SaveAsDialogue(ContentType.LifeCycle);
