@@ -29,6 +29,8 @@ namespace Ixbeto.DORVIZA
         private static int _totalPages = 0;
         private static int _importPassCount = 5;
         private static bool _cancel = false;
+        // Set when a cancel was handled, so the import that saw it stops after that step.
+        private static bool _cancelled = false;
 
 		#endregion
 
@@ -141,6 +143,8 @@ namespace Ixbeto.DORVIZA
 			Methodology meth = CreateMethodology(name, description, false, false);
 
 			ImportMethodology(srcMethID, meth.ID, true, Settings.UserHtmlResourcesPath, Settings.UserHtmlResourcesPath);
+            // The import pointed the shared connection strings at the user database.
+            ResetDatasources();
 
             // Clears the counters after the copy so the next operation does not start from a stale
             // total.
@@ -634,6 +638,7 @@ namespace Ixbeto.DORVIZA
             // read from the user connection; otherwise it is read from the main connection, which
             // was just pointed at srcPath.
             bool sameDB = srcPath.ToLower() == destPath.ToLower();
+            _cancelled = false;
 
 			// These are shared static connection strings, so every later data call in this import
 			// goes to these databases until ResetDatasources puts them back.
@@ -691,14 +696,20 @@ namespace Ixbeto.DORVIZA
             // Link table rows are rebuilt from the source documents, with both ends mapped through
             // docPairs; a linked document that was not copied maps to -1.
             changeDocumentLinks(docList, docPairs);
+            if (_cancelled)
+                return;
 
             doProgress("Updating related documents", -1, oldMeth.Name, oldMeth.ID);
 
             importRelDocs(docList, docPairs);
+            if (_cancelled)
+                return;
 
             doProgress("Updating index terms", -1, oldMeth.Name, oldMeth.ID);
 
             importIndexTerms(docList, docPairs);
+            if (_cancelled)
+                return;
 
             // Special pages that were never set (-1) or that point at documents which were not
             // copied come out as -1 on the new methodology.
@@ -779,8 +790,13 @@ namespace Ixbeto.DORVIZA
                 documentLinkList = new DocumentLinkCollection();
 
 				// The source document's ID is mapped to its copy; all of its link rows are written
-				// against that copy.
+				// against that copy. A document that was not copied has none to write.
 				newDocID = findNewID(doc.ID, docPairs);
+				if (newDocID == -1)
+				{
+					onPageProcessed();
+					continue;
+				}
 				foreach (DocumentLink l in linkList)
 				{
 					if (_cancel)
@@ -863,6 +879,7 @@ namespace Ixbeto.DORVIZA
             // Clears the flag after a cancel so that the next import can run.
             _progress = null;
             Cancel = false;
+            _cancelled = true;
         }
 
         #endregion
@@ -1199,7 +1216,9 @@ namespace Ixbeto.DORVIZA
                 }
 
                 newDocID = findNewID(doc.ID, docPairs);
-                DocumentBase.SetRelatedDocumentIDs(newDocID, newRelDocsIds, true);
+                // Not for a document that was not copied.
+                if (newDocID != -1)
+                    DocumentBase.SetRelatedDocumentIDs(newDocID, newRelDocsIds, true);
 
                 onPageProcessed();
             }

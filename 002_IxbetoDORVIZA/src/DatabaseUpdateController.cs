@@ -209,6 +209,7 @@ namespace Ixbeto.DORVIZA
 			IDataReader rdr = Access.ExecuteReader(sql, userDB);
 			rdr.Read();
 			int docCount = Convert.ToInt32(rdr["docCount"]);
+			rdr.Close();
 			// A section folder is made only when at least one top-level document of that type
 			// exists, so empty types get no folder.
 			if (docCount > 0)

@@ -301,7 +301,7 @@ namespace Ixbeto.DORVIZA
                     _content = null;
                 }
             }
-            _exportedFileExt = Convert.ToString(contentPages["ExportedFileExt"]);
+            ExportedFileExt = Convert.ToString(contentPages["ExportedFileExt"]);
             _summary = Convert.ToString(contentPages["Summary"]);
             _keywords = Convert.ToString(contentPages["Keywords"]);
             _isPrintable = Convert.ToBoolean(contentPages["IsPrintable"]);

@@ -51,7 +51,9 @@ namespace Ixbeto.DORVIZA
 					"SELECT ID, Version FROM DatabaseVersion",
 					true);
 
+				reader.Read();
 				int val = Convert.ToInt32(reader["Version"]);
+				reader.Close();
 
 				return val;
 			}
@@ -1060,6 +1062,8 @@ namespace Ixbeto.DORVIZA
 			doProgress("Moving documents", -1);
 
 			DocumentBaseCollection allKids = GetAllChildren(parentDoc, true);
+			// The document itself moves with its children.
+			allKids.Add(parentDoc);
 
 			_docCount = 0;
 			_docTotal = allKids.Count;

@@ -305,12 +305,19 @@ namespace Ixbeto.DORVIZA
 						continue; //not a src att
 				}
 				
-				// Paths are resolved against root; references leaving root are skipped.
-				string path = Path.Combine(root, att.Value);
+				// Paths are resolved against root; references leaving root are skipped, and so are
+				// those that are no file path, such as a web address.
+				string path;
+				try
+				{
+					path = Path.Combine(root, att.Value);
 
-				//only image files below the root folder are read
-				if(!IsInsideFolder(path, root))
-					continue;
+					//only image files below the root folder are read
+					if(!IsInsideFolder(path, root))
+						continue;
+				}
+				catch(ArgumentException) { continue; }
+				catch(NotSupportedException) { continue; }
 
 				//there are documents that do not have an image 
 				//that the document refers to

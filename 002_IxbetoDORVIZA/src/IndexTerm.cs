@@ -280,7 +280,7 @@ namespace Ixbeto.DORVIZA
 		}
 
 		/// <summary>
-		/// Every loaded term gets IsFromUserDB set to true, whatever userDB was used for the read.
+		/// Every loaded term is marked as coming from the database it was read from.
 		/// </summary>
 		public static IndexTermCollection List(bool userDB)
 		{
@@ -293,7 +293,7 @@ namespace Ixbeto.DORVIZA
 				while(rdr.Read())
 				{
 					term = new IndexTerm();
-					term.IsFromUserDB = true;
+					term.IsFromUserDB = userDB;
 					term.Inflate(rdr);
 					terms.Add(term);
 				}

@@ -272,6 +272,11 @@ namespace Ixbeto.DORVIZA
 					//replace quotes
 					terms.Add(wordCombo.Replace("\"",""));
 				}
+				else
+				{
+					// A quote later in a word, such as a stray closing one, is dropped from it.
+					terms.Add(s.Replace("\"",""));
+				}
 			}
 
 			return (string[])terms.ToArray(typeof(string));

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Office.Interop.Word;
 using System.Reflection;
+using System.Globalization;
 using System.Web;
 using System.Web.Security;
 using Ixbeto.DORVIZA;
@@ -87,21 +88,23 @@ namespace Ixbeto.DORVIZA
 
             public static bool IsWord2010InstalledPlus()
             {
-
+                ApplicationClass testWord = null;
                 try
                 {
                     bool isInstalled = false;
-                    var testWord = new ApplicationClass();
-                    // Convert.ToDecimal uses the current culture, so under a comma-decimal culture
-                    // "14.0" may fail to parse and land in the catch, giving false.
-                    isInstalled = Convert.ToDecimal(testWord.Version) >= 14;
+                    testWord = new ApplicationClass();
+                    // Word writes its version with a dot, whatever the user's culture.
+                    isInstalled = Convert.ToDecimal(testWord.Version, CultureInfo.InvariantCulture) >= 14;
                     object missingValue = Missing.Value;
                     testWord.Quit(ref missingValue, ref missingValue, ref missingValue);
                     return isInstalled;
                 }
                 catch (Exception)
                 {
-
+                    // The Word that was started is quit on this path too.
+                    object missingValue = Missing.Value;
+                    if (testWord != null)
+                        testWord.Quit(ref missingValue, ref missingValue, ref missingValue);
                     return false;
                 }
             }
@@ -112,7 +115,7 @@ namespace Ixbeto.DORVIZA
             {
                 try
                 {
-                    decimal wordVersion = Convert.ToDecimal(word.Version);
+                    decimal wordVersion = Convert.ToDecimal(word.Version, CultureInfo.InvariantCulture);
                     return wordVersion >= 14;
                 }
                 catch (Exception)
@@ -128,18 +131,22 @@ namespace Ixbeto.DORVIZA
         /// <returns></returns>
         public static bool IsWord2007InstalledPlus()
 			{
+            ApplicationClass testWord = null;
             try
             {
                 bool isInstalled = false;
-                var testWord = new ApplicationClass();
-                isInstalled = Convert.ToDecimal(testWord.Version) >= 12;
+                testWord = new ApplicationClass();
+                isInstalled = Convert.ToDecimal(testWord.Version, CultureInfo.InvariantCulture) >= 12;
                 object missingValue = Missing.Value;
                 testWord.Quit(ref missingValue, ref missingValue, ref missingValue);
                 return isInstalled;
             }
             catch (Exception)
             {
-                
+                // The Word that was started is quit on this path too.
+                object missingValue = Missing.Value;
+                if (testWord != null)
+                    testWord.Quit(ref missingValue, ref missingValue, ref missingValue);
                 return false;
             }
         }
@@ -148,7 +155,7 @@ namespace Ixbeto.DORVIZA
         {
             try
             {
-                decimal wordVersion = Convert.ToDecimal(word.Version);
+                decimal wordVersion = Convert.ToDecimal(word.Version, CultureInfo.InvariantCulture);
                 return wordVersion >= 12;
             }
             catch (Exception)

@@ -70,6 +70,12 @@ namespace DORVIZA.Tests
 			Assert.False(DocumentController.DocumentExists(moved.ID, true));
 			Assert.False(DocumentController.DocumentExists(child.ID, true));
 			Assert.True(DocumentController.DocumentExists(copyKids[0].ID, true));
+
+			// A page moved to another methodology takes its sub-pages along.
+			Methodology other = MethodologyController.CreateMethodology("Other", "");
+			DocumentController.MoveDocumentsToNewMethodology(copy, other.ID);
+			Assert.Equal(other.ID, DocumentController.GetDocument(copy.ID).MethodologyID);
+			Assert.Equal(other.ID, DocumentController.GetDocument(copyKids[0].ID).MethodologyID);
 		}
 
 		[Fact]
@@ -124,6 +130,8 @@ namespace DORVIZA.Tests
 			DocumentLinkCollection links = DocumentLinkController.CreateForDocument(welcome, TestData.Html(welcome));
 			Assert.Equal(2, links.Count);
 			Assert.Equal(100000003, new DocumentLink(links[1].ID, false).LinkedDocumentID);
+			Access.ExecuteNonQuery("DELETE FROM IndexTermDocument");
+			Assert.True(IndexTermController.ListTerms(false)[0].HasDocuments());
 			IndexTermController.CreateTerm("Budget", false);
 			Assert.True(IndexTermController.TermExists("Budget", false));
 			Assert.False(IndexTermController.TermExists("Budget", true));

@@ -32,6 +32,11 @@ namespace DORVIZA.Tests
 			// A top-level page before the root page: the root stays the copy of the root.
 			DocumentController.CreateDocument("Checklist", 25, "Checklist.htm", "", -1, ContentType.LifeCycle, 0,
 				Encoding.UTF8.GetBytes("<p>Check</p>"), "", "", true, true, true, false, false, null, true, true, false);
+			// A shortcut to Examples, with a page of its own under it, which is not copied either.
+			Access.ExecuteNonQuery("INSERT INTO Document (ID, Name, MethodologyID, ParentID, ShortcutID, DocumentTypeID, Sequence) VALUES (100000300, 'Examples', 25, 100000217, 100000004, 2, 9)");
+			Access.ExecuteNonQuery("INSERT INTO Document (ID, Name, MethodologyID, ParentID, DocumentTypeID, Sequence, Content) VALUES (100000301, 'Under', 25, 100000300, 2, 1, CAST('<a href=\"100000004.pm~\">x</a>' AS BLOB))");
+			DocumentLinkController.CreateForDocument(DocumentController.GetDocument(100000301), "<a href=\"100000004.pm~\">x</a>");
+			DocumentController.AddRelatedTopics(new DocumentBase(100000301), new[] { 100000004 });
 			string source = TestData.TempFile("Other.dat");
 			File.Copy(Settings.UserDatasourcePath, source);
 			MethodologyCollection available = MethodologyController.ListFromExternalSource(source);
@@ -56,11 +61,12 @@ namespace DORVIZA.Tests
 			Assert.Equal(find(newID, "Roadmap").ID, imported.DocumentID);
 			Assert.Equal(find(newID, "Roadmap").ID, imported.HomeID);
 			Assert.Equal(find(newID, "Roadmap").ID, imported.RoadmapID);
+			Assert.Equal(0, (int)Access.ExecuteScalar("SELECT COUNT(*) FROM RelatedDocument WHERE DocumentID = -1", null, true));
 
 			// Listing another file's pages leaves the data where they were.
-			Assert.Equal(7, MethodologyController.ListPagesFromExternalSource(source, 25).Length);
+			Assert.Equal(9, MethodologyController.ListPagesFromExternalSource(source, 25).Length);
 			Assert.Equal(Settings.Datasource, Access.ConnectionString);
-			Assert.Equal(8, MethodologyController.ListAllPagesFromExternalSource(source).Length);
+			Assert.Equal(10, MethodologyController.ListAllPagesFromExternalSource(source).Length);
 			Assert.Equal(Settings.Datasource, Access.ConnectionString);
 			// A cancel while the tree is copied ends that import: here once Project Lifecycle is
 			// copied (the fifth event of that step), before its sub-page.
@@ -71,6 +77,14 @@ namespace DORVIZA.Tests
 			finally { MethodologyController.ImportProgess -= cancel; }
 			Assert.False(MethodologyController.Cancel);
 			Assert.Equal(Settings.Datasource, Access.ConnectionString);
+
+			// A cancel in a later step ends the import in the step that sees it: no step runs after.
+			bool ranOn = false;
+			cancel = delegate(object sender, ImportProgressEventArgs e) { if (e.Status == "Updating links") MethodologyController.Cancel = true; ranOn |= e.Status == "Updating index terms" || e.Status == "Finished"; };
+			MethodologyController.ImportProgess += cancel;
+			try { MethodologyController.ImportMethodologies(chosen, source, Settings.UserDatasourcePath, Settings.UserHtmlResourcesPath, Settings.UserHtmlResourcesPath); }
+			finally { MethodologyController.ImportProgess -= cancel; }
+			Assert.False(ranOn);
 		}
 
 		[Fact]

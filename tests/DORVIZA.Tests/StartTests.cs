@@ -85,6 +85,8 @@ namespace DORVIZA.Tests
 			Assert.False(mine.IsCore);
 			Assert.Equal(6, DocumentController.ListForMethodology(mine.ID).Count);
 			Assert.False(Settings.IsFirstRun);
+			// The copy leaves the program's own database where it was.
+			Assert.Equal(Settings.Datasource, Access.ConnectionString);
 		}
 
 		[Fact]
