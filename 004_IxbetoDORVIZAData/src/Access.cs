@@ -112,8 +112,17 @@ namespace Ixbeto.DORVIZA.Data
 			//	Send the query and return the results
 			IDataReader reader;
 			// CloseConnection ties the connection's lifetime to the reader. The caller must
-			// dispose the returned reader or the connection stays open.
-			reader = comm.ExecuteReader(CommandBehavior.CloseConnection);
+			// dispose the returned reader or the connection stays open; a query that fails closes
+			// it here.
+			try
+			{
+				reader = comm.ExecuteReader(CommandBehavior.CloseConnection);
+			}
+			catch
+			{
+				access.Close();
+				throw;
+			}
 			return reader;
 		}
 
