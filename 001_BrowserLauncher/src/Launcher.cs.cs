@@ -9,7 +9,7 @@ namespace BrowserLauncher
         {
             try
             {
-                // No argument throws here; the empty catch exits silently.
+                // No argument throws here, and is reported as any failure below.
                 string url = args[0];
                 SHDocVw.InternetExplorer ie = new SHDocVw.InternetExplorerClass();
                 // Type.Missing tells COM these optional Navigate parameters are omitted.
@@ -20,6 +20,9 @@ namespace BrowserLauncher
             }
             catch (Exception e)
             {
+                // A launch that fails says so and exits with an error code the caller can read.
+                Console.Error.WriteLine(e.Message);
+                Environment.ExitCode = 1;
             }
         }
     }
