@@ -515,11 +515,19 @@ namespace Ixbeto.DORVIZA.UI
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(ex.ToString());
-                // A failed copy is shown, and the window is given back.
                 MethodologyController.ResetDatasources();
-                this.Invoke(new MethodInvoker(delegate { toggleUI(true); toggleProgBar(false); toggleForCore(); Elrora.Licensing.UI.ErrorDisplay.ShowError(ex); }));
-                this._inProcess = false;
+                afterFailure(ex);
             }
+        }
+
+        /// <summary>
+        /// A failed duplicate or delete is shown, and the window is given back: its controls, and
+        /// closing.
+        /// </summary>
+        private void afterFailure(Exception ex)
+        {
+            this.Invoke(new MethodInvoker(delegate { toggleUI(true); toggleProgBar(false); toggleForCore(); Elrora.Licensing.UI.ErrorDisplay.ShowError(ex); }));
+            this._inProcess = false;
         }
 
         /// <summary>
@@ -553,9 +561,7 @@ namespace Ixbeto.DORVIZA.UI
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(ex.ToString());
-                // A failed delete is shown, and the window is given back.
-                this.Invoke(new MethodInvoker(delegate { toggleUI(true); toggleProgBar(false); toggleForCore(); Elrora.Licensing.UI.ErrorDisplay.ShowError(ex); }));
-                this._inProcess = false;
+                afterFailure(ex);
             }
         }
 
