@@ -13,7 +13,7 @@ namespace BrowserLauncher
                 string url = args[0];
                 SHDocVw.InternetExplorer ie = new SHDocVw.InternetExplorerClass();
                 // Type.Missing tells COM these optional Navigate parameters are omitted.
-                object arg = System.Type.Missing;
+                object arg = Type.Missing;
 
                 ie.Navigate(url, ref arg, ref arg, ref arg, ref arg);
                 ie.Visible = true;
