@@ -294,41 +294,10 @@ namespace Ixbeto.DORVIZA
 
         #region Export Cancelled
 
-        private static EventHandler m_event_Cancelled;
-
         /// <summary>
         /// Occurs when an export was cancelled.
         /// </summary>
-        public static event EventHandler Cancelled
-        {
-            // Adds the handler without a lock: it retries until no other thread has swapped the
-            // delegate in between.
-            add
-            {
-                EventHandler handler = m_event_Cancelled;
-                EventHandler assumed;
-
-                do
-                {
-                    assumed = handler;
-                    EventHandler combined = (EventHandler)System.Delegate.Combine(assumed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref m_event_Cancelled, combined, assumed);
-                } while ((object)handler != (object)assumed);
-            }
-
-            remove
-            {
-                EventHandler handler = m_event_Cancelled;
-                EventHandler assumed;
-
-                do
-                {
-                    assumed = handler;
-                    EventHandler removed = (EventHandler)System.Delegate.Remove(assumed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref m_event_Cancelled, removed, assumed);
-                } while ((object)handler != (object)assumed);
-            }
-        }
+        public static event EventHandler Cancelled;
 
         /// <summary>
         /// Raises the Cancelled event
@@ -338,9 +307,9 @@ namespace Ixbeto.DORVIZA
             // Resets the datasources before handlers run, so handlers see the normal connection
             // strings.
             ResetDatasources();
-            if (m_event_Cancelled != null)
+            if (Cancelled != null)
             {
-                m_event_Cancelled(null, EventArgs.Empty);
+                Cancelled(null, EventArgs.Empty);
             }
         }
         #endregion
@@ -1360,42 +1329,13 @@ namespace Ixbeto.DORVIZA
 		}
 
 
-        private static ImportProgressEventHandler ImportProgessEvent;
+        public static event ImportProgressEventHandler ImportProgess;
 
         internal static void OnImportProgress(ImportProgressEventArgs e)
         {
-            if (ImportProgessEvent != null)
+            if (ImportProgess != null)
             {
-                ImportProgessEvent(null, e);
-            }
-        }
-
-        public static event ImportProgressEventHandler ImportProgess
-        {
-            add
-            {
-                ImportProgressEventHandler handler = ImportProgessEvent;
-                ImportProgressEventHandler assumed;
-
-                do
-                {
-                    assumed = handler;
-                    ImportProgressEventHandler combined = (ImportProgressEventHandler)System.Delegate.Combine(assumed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref ImportProgessEvent, combined, assumed);
-                } while ((object)handler != (object)assumed);
-            }
-
-            remove
-            {
-                ImportProgressEventHandler handler = ImportProgessEvent;
-                ImportProgressEventHandler assumed;
-
-                do
-                {
-                    assumed = handler;
-                    ImportProgressEventHandler removed = (ImportProgressEventHandler)System.Delegate.Remove(assumed, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref ImportProgessEvent, removed, assumed);
-                } while ((object)handler != (object)assumed);
+                ImportProgess(null, e);
             }
         }
 
