@@ -357,7 +357,7 @@ namespace Ixbeto.DORVIZA
 		//gets the related documents
 		internal DocumentBaseCollection GetRelatedDocuments(int id)
 		{
-			DocumentBaseCollection _relatedDocuments=new DocumentBaseCollection();
+			DocumentBaseCollection relatedDocuments=new DocumentBaseCollection();
 
 				IDataReader dr = Access.ExecuteReader("SELECT ID, MethodologyID, Name, FileName, ParentID, Sequence, DocumentTypeID, ShortcutID, IsUserEditable, HasExportContent, IsExportable FROM Document WHERE ID IN (SELECT RelatedDocumentID FROM RelatedDocument WHERE DocumentID = " + id + ")",IsFromUserDB);
 
@@ -368,11 +368,11 @@ namespace Ixbeto.DORVIZA
 					{
 						doc=new DocumentBase(Convert.ToInt32(dr["ID"]),IsFromUserDB);
 						doc.IsFromUserDB=IsFromUserDB;
-						_relatedDocuments.Add(doc);
+						relatedDocuments.Add(doc);
 					}
 				}
 			
-			return _relatedDocuments;
+			return relatedDocuments;
 
         }
         //does not fetch the data
@@ -487,10 +487,10 @@ namespace Ixbeto.DORVIZA
 			IDataParameter term,doc;
 			IDataParameter[] c;
 
-			foreach(IndexTerm term2 in terms)
+			foreach(IndexTerm indexTerm in terms)
 			{
 				ArrayList list=new ArrayList();
-				term=Access.CreateParameter("@TermID",term2.ID);
+				term=Access.CreateParameter("@TermID",indexTerm.ID);
 				list.Add(term);
 
 				doc=Access.CreateParameter("@DocumentID",ID);
@@ -563,8 +563,8 @@ namespace Ixbeto.DORVIZA
 		public int GetNextChildSequence()
 		{
 			string sql=string.Format("SELECT COUNT(*) FROM Document WHERE ParentID = {0}",_id);
-			int _existing=(int)Access.ExecuteScalar(sql,null,IsFromUserDB);
-			return _existing+1;
+			int existing=(int)Access.ExecuteScalar(sql,null,IsFromUserDB);
+			return existing+1;
 		}
 
         public static byte[] CompressContent(byte[] original)
@@ -632,8 +632,8 @@ namespace Ixbeto.DORVIZA
 		public static int GetNextChildSequence(int methodologyID, bool userDB)
 		{
 			string sql=string.Format("SELECT COUNT(*) FROM Document WHERE MethodologyID = {0} AND ParentID IS NULL",methodologyID);
-			int _existing=(int)Access.ExecuteScalar(sql,null,userDB);
-			return _existing+1;
+			int existing=(int)Access.ExecuteScalar(sql,null,userDB);
+			return existing+1;
 		}
 		/// <summary>
 		/// Returns true if the given document exists
@@ -926,10 +926,10 @@ namespace Ixbeto.DORVIZA
 			if(templatesOnly)
 			{
 				ArrayList list=new ArrayList();
-				ContentTypeDisplayName d=new ContentTypeDisplayName();
-				d.DisplayName="Templates";
-				d.DocType=ContentType.Template;
-				list.Add(d);
+				ContentTypeDisplayName templates=new ContentTypeDisplayName();
+				templates.DisplayName="Templates";
+				templates.DocType=ContentType.Template;
+				list.Add(templates);
 				return (ContentTypeDisplayName[])list.ToArray(typeof(ContentTypeDisplayName));
 			}
 			else
@@ -944,52 +944,52 @@ namespace Ixbeto.DORVIZA
                 return null;
             }
 			ArrayList list=new ArrayList();
-			ContentTypeDisplayName d=new ContentTypeDisplayName();
-			d.DisplayName="Starting Off";
-			d.DocType=ContentType.StartingOff;
-			list.Add(d);
+			ContentTypeDisplayName startingOff=new ContentTypeDisplayName();
+			startingOff.DisplayName="Starting Off";
+			startingOff.DocType=ContentType.StartingOff;
+			list.Add(startingOff);
 			
-            ContentTypeDisplayName d3 = new ContentTypeDisplayName();
-			d3.DisplayName="Lifecycle";
-			d3.DocType=ContentType.LifeCycle;
-			list.Add(d3);
+            ContentTypeDisplayName lifecycle = new ContentTypeDisplayName();
+			lifecycle.DisplayName="Lifecycle";
+			lifecycle.DocType=ContentType.LifeCycle;
+			list.Add(lifecycle);
 
 
-			ContentTypeDisplayName d5 = new ContentTypeDisplayName();
-			d5.DisplayName="Templates";
-			d5.DocType=ContentType.Template;
+			ContentTypeDisplayName templates = new ContentTypeDisplayName();
+			templates.DisplayName="Templates";
+			templates.DocType=ContentType.Template;
             if (edition == ProductEdition.Start && !excludeTemplates)
             {
-                list.Add(d5);
+                list.Add(templates);
             }
 
             if (edition == ProductEdition.Premium || edition == ProductEdition.Enterprise)
             {
                 if (!excludeTemplates)
                 {
-                    list.Add(d5);
+                    list.Add(templates);
                 }
-                ContentTypeDisplayName d6 = new ContentTypeDisplayName();
-                d6.DisplayName = "Case Study";
-                d6.DocType = ContentType.CaseStudy;
-                list.Add(d6);
+                ContentTypeDisplayName caseStudy = new ContentTypeDisplayName();
+                caseStudy.DisplayName = "Case Study";
+                caseStudy.DocType = ContentType.CaseStudy;
+                list.Add(caseStudy);
 
-                ContentTypeDisplayName d7 = new ContentTypeDisplayName();
-                d7.DisplayName = "Roadmap";
-                d7.DocType = ContentType.Roadmap;
-                list.Add(d7);
+                ContentTypeDisplayName roadmap = new ContentTypeDisplayName();
+                roadmap.DisplayName = "Roadmap";
+                roadmap.DocType = ContentType.Roadmap;
+                list.Add(roadmap);
 
 
 
-                ContentTypeDisplayName d9 = new ContentTypeDisplayName();
-                d9.DisplayName = "Help";
-                d9.DocType = ContentType.Help;
-                list.Add(d9);
+                ContentTypeDisplayName help = new ContentTypeDisplayName();
+                help.DisplayName = "Help";
+                help.DocType = ContentType.Help;
+                list.Add(help);
 
-                ContentTypeDisplayName d10 = new ContentTypeDisplayName();
-                d10.DisplayName = "Tutorial";
-                d10.DocType = ContentType.Tutorial;
-                list.Add(d10);
+                ContentTypeDisplayName tutorial = new ContentTypeDisplayName();
+                tutorial.DisplayName = "Tutorial";
+                tutorial.DocType = ContentType.Tutorial;
+                list.Add(tutorial);
             }
 			return (ContentTypeDisplayName[])list.ToArray(typeof(ContentTypeDisplayName));
 		}
@@ -998,8 +998,8 @@ namespace Ixbeto.DORVIZA
         {
             if (obj is DocumentBase)
             {
-                DocumentBase b2=(DocumentBase)obj;
-                return b2.ID.CompareTo(this.ID);
+                DocumentBase other=(DocumentBase)obj;
+                return other.ID.CompareTo(this.ID);
             }
             else
             {
@@ -1091,8 +1091,8 @@ namespace Ixbeto.DORVIZA
         {
             if (obj is ContentTypeDisplayName)
             {
-                ContentTypeDisplayName b2=(ContentTypeDisplayName)obj;
-                return b2.DisplayName.CompareTo(this.DisplayName);
+                ContentTypeDisplayName other=(ContentTypeDisplayName)obj;
+                return other.DisplayName.CompareTo(this.DisplayName);
             }
             else
             {

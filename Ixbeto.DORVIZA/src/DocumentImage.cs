@@ -136,18 +136,18 @@ namespace Ixbeto.DORVIZA
 				//insert
 				string sql = "INSERT INTO [Image] (MethodologyID, FileName, ImageContent) VALUES (?,?,?)";
 
-				IDataParameter[] parameters2 = new IDataParameter[3] {
+				IDataParameter[] parameters = new IDataParameter[3] {
 					Access.CreateParameter("@MethodologyID", this._methodologyID),
 					Access.CreateParameter("@FileName", Access.SafeText(this._fileName)),
 					null
 				};
 
 				if(this._imageContent == null)
-					parameters2[2] = Access.CreateParameter("@ImageContent", DBNull.Value);
+					parameters[2] = Access.CreateParameter("@ImageContent", DBNull.Value);
 				else
-					parameters2[2] = Access.CreateParameter("@ImageContent", this._imageContent);
+					parameters[2] = Access.CreateParameter("@ImageContent", this._imageContent);
 
-				int newID = (int) Access.InsertRecord(sql, parameters2, "ID", "[Image]", this.IsFromUserDB);
+				int newID = (int) Access.InsertRecord(sql, parameters, "ID", "[Image]", this.IsFromUserDB);
 				this._id = newID;
 				return new DocumentImage(this._id, this.IsFromUserDB);
 			}
@@ -171,11 +171,11 @@ namespace Ixbeto.DORVIZA
 				else
 					val = Access.CreateParameter("@ImageContent", this._imageContent);
 
-				ArrayList parameters2 = new ArrayList();
-				parameters2.Add(val);
+				ArrayList parameters = new ArrayList();
+				parameters.Add(val);
 				
 				Access.ExecuteNonQuery(sql.ToString(),
-						(IDataParameter[])parameters2.ToArray(typeof(IDataParameter)), this.IsFromUserDB);
+						(IDataParameter[])parameters.ToArray(typeof(IDataParameter)), this.IsFromUserDB);
 				
 				return this;
 			}

@@ -84,17 +84,17 @@ namespace Ixbeto.DORVIZA
 								string anchorName = part[1];
 							}
 
-							DocumentBase document2 = null;
+							DocumentBase linkedDoc = null;
 							try
 							{
-								document2 = DocumentController.GetDocument(href, doc.IsFromUserDB);
+								linkedDoc = DocumentController.GetDocument(href, doc.IsFromUserDB);
 							}
 							catch (DocumentNotFoundException)
 							{
 								System.Diagnostics.Trace.WriteLine("No document found for href: " + href);
 							}
 
-							if (document2 == null)
+							if (linkedDoc == null)
 							{
 								int dID = -1;
 								try
@@ -112,7 +112,7 @@ namespace Ixbeto.DORVIZA
 								{
 									try
 									{
-										document2 = DocumentController.GetDocument(dID, doc.IsFromUserDB);
+										linkedDoc = DocumentController.GetDocument(dID, doc.IsFromUserDB);
 									}
 									catch (DocumentNotFoundException)
 									{
@@ -121,17 +121,17 @@ namespace Ixbeto.DORVIZA
 								}
 							}
 							// Links across methodologies are not recorded.
-							if (document2 != null && doc.MethodologyID == document2.MethodologyID)
+							if (linkedDoc != null && doc.MethodologyID == linkedDoc.MethodologyID)
 							{
 								DocumentLink link = new DocumentLink();
 								link.DocumentID = doc.ID;
-								link.LinkedDocumentID = document2.ID;
+								link.LinkedDocumentID = linkedDoc.ID;
 								
 								// StartIndex is the href attribute's position in the html;
 								// EndIndex adds the digit count of the target ID, e.g. ID 1234 at
 								// 50 gives 54.
 								link.StartIndex = hrefAttribute.StreamPosition;
-								link.EndIndex = hrefAttribute.StreamPosition + document2.ID.ToString().Length;
+								link.EndIndex = hrefAttribute.StreamPosition + linkedDoc.ID.ToString().Length;
 								links.Add(link);
 							}
 						}
@@ -198,10 +198,10 @@ namespace Ixbeto.DORVIZA
 
 							if (docID != -1)
 							{
-								DocumentBase document2 = null;
+								DocumentBase linkedDoc = null;
 								try
 								{
-									document2 = DocumentController.GetDocument(docID, doc.IsFromUserDB);
+									linkedDoc = DocumentController.GetDocument(docID, doc.IsFromUserDB);
 								}
 								catch (DocumentNotFoundException exc)
 								{
@@ -210,14 +210,14 @@ namespace Ixbeto.DORVIZA
 									continue;
 								}
 
-								if (document2 != null && doc.MethodologyID == document2.MethodologyID)
+								if (linkedDoc != null && doc.MethodologyID == linkedDoc.MethodologyID)
 								{
 									DocumentLink link = new DocumentLink();
 									link.DocumentID = doc.ID;
-									link.LinkedDocumentID = document2.ID;
+									link.LinkedDocumentID = linkedDoc.ID;
 								
 									link.StartIndex = hrefAttribute.StreamPosition;
-									link.EndIndex = hrefAttribute.StreamPosition + document2.ID.ToString().Length;
+									link.EndIndex = hrefAttribute.StreamPosition + linkedDoc.ID.ToString().Length;
 									links.Add(link);
 								}
 							}
@@ -252,11 +252,11 @@ namespace Ixbeto.DORVIZA
 			{
 				// Linkers of descendants are merged in, each added once whatever the number of
 				// children it links to.
-				DocumentBaseCollection children2 = DocumentController.GetAllChildren(doc, false);
-				foreach (DocumentBase lDoc in children2)
+				DocumentBaseCollection descendants = DocumentController.GetAllChildren(doc, false);
+				foreach (DocumentBase lDoc in descendants)
 				{
-					DocumentBaseCollection lst2 = DocumentLink.ListLinkedToForDocument(lDoc.ID, lDoc.IsFromUserDB);
-					foreach (DocumentBase l in lst2)
+					DocumentBaseCollection linkers = DocumentLink.ListLinkedToForDocument(lDoc.ID, lDoc.IsFromUserDB);
+					foreach (DocumentBase l in linkers)
 					{
 						if (!lst.Contains(l))
 						{

@@ -418,31 +418,31 @@ namespace Ixbeto.DORVIZA
 
 			MethodologyCollection newMeths = ListCoreMethodologies(false);
 
-			int totalProgress = 0;
+			int removeProgress = 0;
 
-			DocumentBaseCollection tmp;
+			DocumentBaseCollection oldDocs;
 
             foreach (Methodology m in oldMeths)
 			{
 				//Retrieve docs from m
-				tmp = DocumentController.ListForMethodology(m.ID, true);
-                totalProgress += tmp.Count;
+				oldDocs = DocumentController.ListForMethodology(m.ID, true);
+                removeProgress += oldDocs.Count;
 			}
 
 
-			DocumentBaseCollection tmp2;
-            int totalProgress2 = 0;
+			DocumentBaseCollection newDocs;
+            int importProgress = 0;
 			foreach (Methodology m in newMeths)
 			{
-				tmp2 = DocumentController.ListForMethodology(m.ID, false);
-				totalProgress2 += tmp2.Count;
+				newDocs = DocumentController.ListForMethodology(m.ID, false);
+				importProgress += newDocs.Count;
 			}
 
             // Each new core document is counted once for each import pass, and the deletions add
             // one per document; added to any total that is already there.
-            totalProgress2 *= _importPassCount;
+            importProgress *= _importPassCount;
 
-			_totalPages += totalProgress + totalProgress2;
+			_totalPages += removeProgress + importProgress;
 
             doProgress("Removing outdated content",-1);
 
@@ -730,11 +730,11 @@ namespace Ixbeto.DORVIZA
 
                 foreach (DirectoryInfo di in matchingDirs)
                 {
-                    DirectoryInfo destDir2 = Directory.CreateDirectory(Path.Combine(destPath, dip.DestinationDocID.ToString()));
+                    DirectoryInfo docDestDir = Directory.CreateDirectory(Path.Combine(destPath, dip.DestinationDocID.ToString()));
 
                     foreach (FileInfo fi in di.GetFiles())
                     {
-                        string destFile = Path.Combine(destDir2.FullName, fi.Name);
+                        string destFile = Path.Combine(docDestDir.FullName, fi.Name);
 
                         File.Copy(fi.FullName, destFile, true);
                     }
@@ -902,7 +902,7 @@ namespace Ixbeto.DORVIZA
 					Document d = DocumentController.GetDocument(doc.ID);
 					string content = System.Text.Encoding.UTF8.GetString(d.Content);
 
-					Document d2 = DocumentController.GetDocument(findNewID(doc.ID, docPairs));
+					Document newDoc = DocumentController.GetDocument(findNewID(doc.ID, docPairs));
 
 					DocumentLinkCollection docLinks = DocumentLinkController.ListDocumentLinks(doc);
 
@@ -938,7 +938,7 @@ namespace Ixbeto.DORVIZA
 
 							DocumentLink newLink = new DocumentLink();
 							newLink.IsFromUserDB = true;
-                            newLink.DocumentID = d2.ID;
+                            newLink.DocumentID = newDoc.ID;
 							newLink.LinkedDocumentID = newLinkDocID;
 							newLink.StartIndex = link.StartIndex;
 							newLink.EndIndex = link.EndIndex;
@@ -948,10 +948,10 @@ namespace Ixbeto.DORVIZA
 						}
 					}
 
-					d2.Content = System.Text.Encoding.UTF8.GetBytes(content);
-					d2.Save();
+					newDoc.Content = System.Text.Encoding.UTF8.GetBytes(content);
+					newDoc.Save();
 
-					DocumentLinkController.CreateForDocument(d2, newLinks);
+					DocumentLinkController.CreateForDocument(newDoc, newLinks);
 
 				}
 
@@ -1222,7 +1222,7 @@ namespace Ixbeto.DORVIZA
 			}
 			else
 			{
-                DocImportPair obj = (DocImportPair)docPairs[matchPos];
+                DocImportPair match = (DocImportPair)docPairs[matchPos];
 
                 DateTime postTime = DateTime.Now;
                 TimeSpan duration = postTime - preTime;
@@ -1231,7 +1231,7 @@ namespace Ixbeto.DORVIZA
                 // alone.
                 _findNewDurations.Add(duration);
 
-                return obj.DestinationDocID;
+                return match.DestinationDocID;
 			}
 
 

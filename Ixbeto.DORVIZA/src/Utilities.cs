@@ -210,14 +210,14 @@ namespace Ixbeto.DORVIZA
 				object oFileName = filename;
 				object wordSaveFormat = GetWordDocumentSaveFormat(word);
 				// Opens the source read-only and invisible, so the imported file is never changed.
-				object wordDocParam2 = true;  //read only
+				object wordDocReadOnly = true;  //read only
 				object wordDocVisible = false;
 				object oSaveAs = wordTempFile;
 
 				try
 				{
                     Microsoft.Office.Interop.Word.Document doc = word.Documents.Open2000(ref oFileName, ref missingValue, ref missingValue, ref wordDocVisible, ref missingValue, ref missingValue,
-                                                            ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref wordDocParam2);  //save to new file
+                                                            ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref wordDocReadOnly);  //save to new file
                     ((_Document)doc).SaveAs2000(ref oSaveAs, ref wordSaveFormat, ref missingValue, ref missingValue, ref wordDocVisible, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue);
                     ((_Document)doc).Close(ref missingValue, ref missingValue, ref missingValue);
                     word.Quit(ref missingValue, ref missingValue, ref missingValue);
@@ -283,13 +283,13 @@ namespace Ixbeto.DORVIZA
 				object lobjFileName = filename;
                 object oSaveAs = htmlFile;
 				object oFormat = WdSaveFormat.wdFormatHTML;
-                object wordDocParam2 = true;  //read only
+                object wordDocReadOnly = true;  //read only
                 object wordDocVisible = false;
 
                 try
                 {
                     Microsoft.Office.Interop.Word.Document wordDoc = word.Documents.Open2000(ref lobjFileName, ref missingValue, ref missingValue, ref wordDocVisible, ref missingValue, ref missingValue,
-                                                            ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref wordDocParam2);  //save to new file
+                                                            ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref wordDocReadOnly);  //save to new file
                     ((_Document)wordDoc).SaveAs2000(ref oSaveAs, ref oFormat, ref missingValue, ref missingValue, ref wordDocVisible, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue);
                     ((_Document)wordDoc).Close(ref missingValue, ref missingValue, ref missingValue);
                     word.Quit(ref missingValue, ref missingValue, ref missingValue);
@@ -325,14 +325,14 @@ namespace Ixbeto.DORVIZA
                 // "C:\in\Plan.doc" becomes "<temp>\Plan.htm".
                 object oSaveAs = Path.ChangeExtension(Path.Combine(Settings.DORVIZATempFilePath, Path.GetFileNameWithoutExtension(filename)), ".htm");
 				object oFormat = GetWordHTMLSaveFormat(word);
-				object wordDocParam2 = true;  //read only
+				object wordDocReadOnly = true;  //read only
 				object wordDocVisible = false;
                 
 
 				try
 				{
 					Microsoft.Office.Interop.Word.Document wordDoc = word.Documents.Open2000( ref lobjFileName, ref missingValue, ref missingValue, ref wordDocVisible, ref missingValue, ref missingValue,
-                                                    ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref wordDocParam2);  //save to new file
+                                                    ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref wordDocReadOnly);  //save to new file
                     ((_Document)wordDoc).SaveAs2000(ref oSaveAs, ref oFormat, ref missingValue, ref missingValue, ref wordDocVisible, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue, ref missingValue);
                     ((_Document)wordDoc).Close(ref missingValue, ref missingValue, ref missingValue);
                     word.Quit(ref missingValue, ref missingValue, ref missingValue);
