@@ -600,9 +600,7 @@ namespace Ixbeto.DORVIZA
 
         internal override IDataReader Read(int id, bool userDB)
         {
-            IDataReader q;
-            q = Access.ExecuteReader(String.Format("SELECT * FROM Document WHERE ID = {0}", id), userDB);
-            return q;
+            return Access.ExecuteReader(String.Format("SELECT * FROM Document WHERE ID = {0}", id), userDB);
         }
 
         internal override IDataReader Read(int id)
@@ -711,7 +709,7 @@ namespace Ixbeto.DORVIZA
                 }
 
                 //insert document export record and get resulting id
-                int id = (int)Access.InsertRecord(sql, (System.Data.IDataParameter[])sqlParams.ToArray(typeof(System.Data.IDataParameter)), "ID", "ExportDocument", IsFromUserDB);
+                Access.InsertRecord(sql, (System.Data.IDataParameter[])sqlParams.ToArray(typeof(System.Data.IDataParameter)), "ID", "ExportDocument", IsFromUserDB);
 
                 if (data != null)
                 {

@@ -82,9 +82,7 @@ namespace Ixbeto.DORVIZA
 
 		public static DocumentBaseCollection GetDocuments(string docName, bool userDB)
 		{
-			DocumentBaseCollection docs = DocumentBase.Find(docName, userDB);
-
-			return docs;
+			return DocumentBase.Find(docName, userDB);
 		}
 
 		public static DocumentBase GetDocumentByMethodology(string docName, int methID, bool userDB)
@@ -1258,7 +1256,7 @@ namespace Ixbeto.DORVIZA
 			newDoc.ParentID = methodologyID == srcDoc.MethodologyID ? srcDoc.ParentID : -1;
 
 			// The copy takes the next sequence number for the target methodology.
-			newDoc.Sequence = newDoc.Sequence = GetNextChildSequence(methodologyID, srcDoc.DocumentType, srcDoc.IsFromUserDB);
+			newDoc.Sequence = GetNextChildSequence(methodologyID, srcDoc.DocumentType, srcDoc.IsFromUserDB);
 
 			newDoc.MethodologyID = methodologyID;
 

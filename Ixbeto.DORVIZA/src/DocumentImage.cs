@@ -120,8 +120,7 @@ namespace Ixbeto.DORVIZA
 			string sql = string.Format("SELECT * FROM [Image] WHERE ID = {0}",
 				id);
 
-			IDataReader rdr = Access.ExecuteReader(sql, userDB);
-			return rdr;
+			return Access.ExecuteReader(sql, userDB);
 		} 
 		#endregion
 
@@ -174,7 +173,7 @@ namespace Ixbeto.DORVIZA
 				ArrayList parameters = new ArrayList();
 				parameters.Add(val);
 				
-				Access.ExecuteNonQuery(sql.ToString(),
+				Access.ExecuteNonQuery(sql,
 						(IDataParameter[])parameters.ToArray(typeof(IDataParameter)), this.IsFromUserDB);
 				
 				return this;

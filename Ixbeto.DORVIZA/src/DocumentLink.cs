@@ -38,8 +38,7 @@ namespace Ixbeto.DORVIZA
 		{
 			string SQL = string.Format("SELECT * FROM DocumentLink WHERE ID = {0}", id);
 
-			IDataReader rdr = Access.ExecuteReader(SQL, this.IsFromUserDB);
-			return rdr;
+			return Access.ExecuteReader(SQL, this.IsFromUserDB);
 		}
 		internal virtual void Inflate(IDataReader data)
 		{

@@ -81,7 +81,6 @@ namespace Ixbeto.DORVIZA
 								// Only the part before # names the document; the anchor is
 								// ignored.
 								href = part[0];
-								string anchorName = part[1];
 							}
 
 							DocumentBase linkedDoc = null;
@@ -183,7 +182,6 @@ namespace Ixbeto.DORVIZA
 							{
 								string[] part = docName.Split('#');
 								docName = part[0];
-								string anchorName = part[1];
 							}
 
 							int docID = -1;

@@ -53,8 +53,7 @@ namespace Ixbeto.DORVIZA
 			string sql = string.Format("SELECT * FROM IndexTerm WHERE ID = {0}",
 				id);
 
-			IDataReader rdr = Access.ExecuteReader(sql, this.IsFromUserDB);
-			return rdr;
+			return Access.ExecuteReader(sql, this.IsFromUserDB);
 		}
 
 		internal virtual void Inflate(IDataReader data)

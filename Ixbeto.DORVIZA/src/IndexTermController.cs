@@ -38,8 +38,7 @@ namespace Ixbeto.DORVIZA
 		/// <returns></returns>
 		public static IndexTerm ReadForTerm(string term, bool userDB)
 		{
-			IndexTerm doc = IndexTerm.Find(term, userDB);
-			return doc;
+			return IndexTerm.Find(term, userDB);
 		}
 
 		/// <summary>

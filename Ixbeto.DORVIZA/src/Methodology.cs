@@ -67,8 +67,7 @@ namespace Ixbeto.DORVIZA
 		/// </summary>
 		internal IDataReader Read(int id, bool userDB)
 		{
-			IDataReader rows = Access.ExecuteReader("SELECT * FROM Methodology WHERE ID = " + id.ToString(), userDB);
-			return rows;
+			return Access.ExecuteReader("SELECT * FROM Methodology WHERE ID = " + id.ToString(), userDB);
 		}
 		
 		/// <summary>

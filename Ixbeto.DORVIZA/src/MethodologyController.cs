@@ -136,7 +136,6 @@ namespace Ixbeto.DORVIZA
 		public static Methodology CreateMethodology(string name, string description, int srcMethID)
 		{
             _findNewDurations.Clear();
-            DateTime preTime = DateTime.Now;
 
 			// No placeholder root is created, since the import supplies the tree copied from the
 			// source.
@@ -149,9 +148,6 @@ namespace Ixbeto.DORVIZA
             // Clears the counters after the copy so the next operation does not start from a stale
             // total.
             _totalPages = 0; _processed = 0;
-
-            DateTime postTime = DateTime.Now;
-            TimeSpan duration = postTime - preTime;
 
             getFindNewAverage();
 
@@ -1431,7 +1427,7 @@ namespace Ixbeto.DORVIZA
         {
             get { return _percent; }
             // -1 is used as "no change", so status-only updates keep the last percentage.
-            set { if (value != -1) { _percent = Convert.ToDouble(value); } }
+            set { if (value != -1) { _percent = value; } }
         }
 
         public string Status

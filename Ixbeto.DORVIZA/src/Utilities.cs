@@ -206,7 +206,6 @@ namespace Ixbeto.DORVIZA
 				//create a Word Temp file we'll use to save the file down in Word97 format
 				string wordTempFile = Path.ChangeExtension( Path.Combine( Settings.DORVIZATempFilePath, Guid.NewGuid().ToString() ) , ".doc" );
 
-				var wordVersion = word.Version;
 				object oFileName = filename;
 				object wordSaveFormat = GetWordDocumentSaveFormat(word);
 				// Opens the source read-only and invisible, so the imported file is never changed.
@@ -278,7 +277,6 @@ namespace Ixbeto.DORVIZA
                 // Writes filename to htmlFile as filtered HTML. The doc parameter is not used
                 // here.
                 ApplicationClass word = new ApplicationClass();
-                var wordVersion = word.Version; 
 				object missingValue = Missing.Value;
 				object lobjFileName = filename;
                 object oSaveAs = htmlFile;
