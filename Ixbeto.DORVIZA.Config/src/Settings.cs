@@ -225,8 +225,7 @@ namespace Ixbeto.DORVIZA.Config
         /// </summary>
         public static string GetResourcesDir(int docID)
         {
-            string strFilePath = Path.Combine(UserHtmlResourcesPath, docID.ToString());
-            return strFilePath;
+            return Path.Combine(UserHtmlResourcesPath, docID.ToString());
         }
 
         public static string GetResourcesPath(int docID, string fileName)
