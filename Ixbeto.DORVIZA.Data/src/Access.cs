@@ -386,8 +386,7 @@ namespace Ixbeto.DORVIZA.Data
 		/// <returns>OleDb implementation of IDataParameter</returns>
 		public static IDataParameter CreateParameter(string paramName, object paramValue)
 		{
-			IDataParameter p = new OleDbParameter(paramName, paramValue);
-			return p;
+			return new OleDbParameter(paramName, paramValue);
 		}
 
 		/// <summary>
