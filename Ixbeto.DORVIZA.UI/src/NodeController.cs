@@ -3,7 +3,6 @@ namespace Ixbeto.DORVIZA.UI
 	using System;
 	using System.Windows.Forms;
 	using System.Collections;
-	using System.Threading;
 
 	using Ixbeto.DORVIZA;
 
@@ -143,8 +142,7 @@ namespace Ixbeto.DORVIZA.UI
 
 			// Holding the lock keeps the lookup and the add as one step against other threads
 			// taking the same lock.
-			Monitor.Enter(_nodeRegister);
-			try
+			lock (_nodeRegister)
 			{
 				// seek this doc type
 				NodeContentType	content = findForDocType(docType);
@@ -162,10 +160,6 @@ namespace Ixbeto.DORVIZA.UI
 					content.IsLoaded		= true;
 					ArrayList.Synchronized(_nodeRegister).Add(content);
 				}
-			}
-			finally
-			{
-				Monitor.Exit(_nodeRegister);
 			}
 
 		}
@@ -196,8 +190,7 @@ namespace Ixbeto.DORVIZA.UI
 			if (methodologyID != _methodologyID)
 				Clear();
 
-			Monitor.Enter(_nodeRegister);
-			try
+			lock (_nodeRegister)
 			{
 				// seek this doc type
 				NodeContentType	content = findForDocType(docType);
@@ -205,10 +198,6 @@ namespace Ixbeto.DORVIZA.UI
 				// is dropped.
 				if (content != null)
 					content.SelectedNode = selected;
-			}
-			finally
-			{
-				Monitor.Exit(_nodeRegister);
 			}
 		}
 
