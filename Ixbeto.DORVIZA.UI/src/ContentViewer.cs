@@ -25,7 +25,7 @@ namespace Ixbeto.DORVIZA.UI
 		private string _loadedUrl = "";
 		private bool _externalLoad = true;
 		private AxSHDocVw.AxWebBrowser webBrowser;
-		object _m = System.Type.Missing;
+		object _missing = System.Type.Missing;
 		byte[] _trialContent;
 		Document _loadedDoc = null;
 		bool _dpiUpdated = false;
@@ -59,10 +59,10 @@ namespace Ixbeto.DORVIZA.UI
 		{
 			InitializeComponent();
 
-			object ctl1 = webBrowser.GetOcx();
+			object ocx = webBrowser.GetOcx();
 
 			// Connect the client site of the OCX to this instance of the class
-			IOleObject oleobject = ctl1 as IOleObject;
+			IOleObject oleobject = ocx as IOleObject;
 			// The OCX must get this instance as its client site, so the IDocHostUIHandler methods
 			// below receive the browser's callbacks.
 			oleobject.SetClientSite(this);
@@ -100,7 +100,7 @@ namespace Ixbeto.DORVIZA.UI
 			object flags = ((int)SHDocVw.BrowserNavConstants.navNoWriteToCache);
 			object url = this._loadedUrl;
 
-			webBrowser.Navigate2(ref url, ref flags, ref _m, ref _m, ref _m);
+			webBrowser.Navigate2(ref url, ref flags, ref _missing, ref _missing, ref _missing);
 			// This marks the load as started from outside, so DocumentComplete deletes the
 			// temporary file afterwards.
 			_externalLoad = true;
@@ -149,7 +149,7 @@ namespace Ixbeto.DORVIZA.UI
 			object flags = ((int)SHDocVw.BrowserNavConstants.navNoWriteToCache);
 			object url = this._loadedUrl;
 
-			webBrowser.Navigate2(ref url, ref flags, ref _m, ref _m, ref _m);
+			webBrowser.Navigate2(ref url, ref flags, ref _missing, ref _missing, ref _missing);
 			_externalLoad = true;
 		}
 
@@ -167,7 +167,7 @@ namespace Ixbeto.DORVIZA.UI
 
 			if (doc == null)
 			{
-				webBrowser.Navigate("about:blank", ref _m, ref _m, ref _m, ref _m);
+				webBrowser.Navigate("about:blank", ref _missing, ref _missing, ref _missing, ref _missing);
 				return;
 			}
 
@@ -194,7 +194,7 @@ namespace Ixbeto.DORVIZA.UI
 				if (_trialContent == null)
 				{
 					Trace.WriteLine("The software is in trial mode, but there is no trial content specified.");
-					webBrowser.Navigate("about:blank", ref _m, ref _m, ref _m, ref _m);
+					webBrowser.Navigate("about:blank", ref _missing, ref _missing, ref _missing, ref _missing);
 					return;
 				}
 				content = _trialContent;
@@ -205,7 +205,7 @@ namespace Ixbeto.DORVIZA.UI
 			object flags = ((int)SHDocVw.BrowserNavConstants.navNoWriteToCache);
 			object url = this._loadedUrl;
 
-			webBrowser.Navigate2(ref url, ref flags, ref _m, ref _m, ref _m);
+			webBrowser.Navigate2(ref url, ref flags, ref _missing, ref _missing, ref _missing);
 			_externalLoad = true;
 		}
 
@@ -788,8 +788,8 @@ namespace Ixbeto.DORVIZA.UI
 		{
 
 			// convert all links to use anchors
-			mshtml.IHTMLDocument2 hotml = (mshtml.IHTMLDocument2)webBrowser.Document;
-			IHTMLElementCollection doccol = hotml.links;
+			mshtml.IHTMLDocument2 htmlDocument = (mshtml.IHTMLDocument2)webBrowser.Document;
+			IHTMLElementCollection doccol = htmlDocument.links;
 			IHTMLElementCollection hrefcol = (IHTMLElementCollection)doccol.tags("a");
 			IHTMLElementCollection areacol = (IHTMLElementCollection)doccol.tags("area");
 

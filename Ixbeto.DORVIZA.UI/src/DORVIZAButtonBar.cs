@@ -284,7 +284,7 @@ namespace Ixbeto.DORVIZA.UI
 			this.rbBack.TabIndex = 15;
 			this.rbBack.TabStop = false;
 			this.rbBack.ToolTipText = "Move back in your navigation history";
-			this.rbBack.Click += new System.EventHandler(this.rbBack_Click_1);
+			this.rbBack.Click += new System.EventHandler(this.rbBack_Click);
 			// 
 			// panel1
 			// 
@@ -619,7 +619,7 @@ namespace Ixbeto.DORVIZA.UI
 			}
 		}
 
-		private void rbBack_Click_1(object sender, System.EventArgs e)
+		private void rbBack_Click(object sender, System.EventArgs e)
 		{
 			if(Back != null)
 			{

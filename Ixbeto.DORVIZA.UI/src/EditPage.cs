@@ -1036,10 +1036,10 @@ namespace Ixbeto.DORVIZA.UI
 			// The GUID keeps repeated imports from colliding. The file sits in the parent of the
 			// user resources folder.
 			newName = Path.Combine(newName, "createHtmlFile" + Guid.NewGuid().ToString() + Settings.DORVIZAFileExtension);
-			StreamWriter sw2 = File.CreateText(newName);
-			sw2.Write(content);
-			sw2.Close();
-			sw2 = null;
+			StreamWriter htmlWriter = File.CreateText(newName);
+			htmlWriter.Write(content);
+			htmlWriter.Close();
+			htmlWriter = null;
 
 			return newName;
 		}

@@ -675,10 +675,10 @@ namespace Ixbeto.DORVIZA.UI
 			}
 
 			// create img temp folder
-			Guid	blah = Guid.NewGuid();
+			Guid	tempFolderID = Guid.NewGuid();
 			// A new GUID folder keeps this import's images apart from existing resources. It is
 			// recorded so the folder is deleted when the form closes.
-			_tempLoc = Path.Combine(Settings.UserHtmlResourcesPath,blah.ToString());
+			_tempLoc = Path.Combine(Settings.UserHtmlResourcesPath,tempFolderID.ToString());
 
 			if(!Directory.Exists(_tempLoc))
 				Directory.CreateDirectory(_tempLoc);

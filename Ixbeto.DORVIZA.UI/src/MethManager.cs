@@ -282,14 +282,14 @@ namespace Ixbeto.DORVIZA.UI
 			ContentTypeDisplayName[] displayNames = DocumentBase.GetContentTypeDisplayNames(Config.Settings.ProductEdition);
             // A second array is bound on purpose: two combo boxes bound to the same list share one
             // CurrencyManager, so picking a type in one would move the selection in the other.
-            ContentTypeDisplayName[] displayNames2 = DocumentBase.GetContentTypeDisplayNames(Config.Settings.ProductEdition);
+            ContentTypeDisplayName[] otherDisplayNames = DocumentBase.GetContentTypeDisplayNames(Config.Settings.ProductEdition);
 
 			this.cbCurrentDocType.DataSource = displayNames;
 			this.cbCurrentDocType.DisplayMember = "DisplayName";
 			this.cbCurrentDocType.ValueMember = "DocType";
 			this.cbCurrentDocType.SelectedIndexChanged +=new EventHandler(cbCurrentDocType_SelectedIndexChanged);
 
-			this.cbOtherDocType.DataSource = displayNames2;
+			this.cbOtherDocType.DataSource = otherDisplayNames;
 			this.cbOtherDocType.DisplayMember = "DisplayName";
 			this.cbOtherDocType.ValueMember = "DocType";
 			this.cbOtherDocType.SelectedIndexChanged +=new EventHandler(cbOtherDocType_SelectedIndexChanged);

@@ -221,7 +221,7 @@ namespace Ixbeto.DORVIZA.UI
 			this.picClose.Size = new System.Drawing.Size(14, 14);
 			this.picClose.TabIndex = 9;
 			this.picClose.TabStop = false;
-			this.picClose.Click += new System.EventHandler(this.picClose_Click_1);
+			this.picClose.Click += new System.EventHandler(this.picClose_Click);
 			// 
 			// PageInfoEmbossedPanel
 			// 
@@ -253,7 +253,7 @@ namespace Ixbeto.DORVIZA.UI
 		/// Raises Close with this panel as sender. The null check skips raising when no handler is
 		/// attached.
 		/// </summary>
-		private void picClose_Click_1(object sender, System.EventArgs e)
+		private void picClose_Click(object sender, System.EventArgs e)
 		{
 			if (closeEv != null)
 			{

@@ -178,9 +178,9 @@ namespace Ixbeto.DORVIZA.UI
 			if (related != null)
 			{
 				ContentListItem cli;
-				foreach (DocumentBase doc2 in related)
+				foreach (DocumentBase relatedDoc in related)
 				{
-					cli = new ContentListItem (doc2);
+					cli = new ContentListItem (relatedDoc);
 					cli.ImageList = this.ilDocIcons;
 					// Index 0 of ilDocIcons is used for every item.
 					cli.ImageIndex = 0;

@@ -214,7 +214,7 @@ namespace Ixbeto.DORVIZA.UI
 			this.picClose.Size = new System.Drawing.Size(14, 14);
 			this.picClose.TabIndex = 9;
 			this.picClose.TabStop = false;
-			this.picClose.Click += new System.EventHandler(this.picClose_Click_1);
+			this.picClose.Click += new System.EventHandler(this.picClose_Click);
 			// 
 			// RelatedContentEmbossedPanel
 			// 
@@ -240,7 +240,7 @@ namespace Ixbeto.DORVIZA.UI
         #endregion
 
         #region Events
-        private void picClose_Click_1(object sender, System.EventArgs e)
+        private void picClose_Click(object sender, System.EventArgs e)
 		{
 			// Skipped when nothing is subscribed, since raising a null event throws.
 			if (this.Close != null)
@@ -266,9 +266,9 @@ namespace Ixbeto.DORVIZA.UI
 			if (related != null)
 			{
 				ContentListItem cli;
-				foreach (DocumentBase doc2 in related)
+				foreach (DocumentBase relatedDoc in related)
 				{
-					cli = new ContentListItem (doc2);
+					cli = new ContentListItem (relatedDoc);
 					cli.ImageList = this.ilDocIcons;
 					// Every item shows the first icon, whatever the document.
 					cli.ImageIndex = 0;

@@ -23,7 +23,7 @@ namespace Ixbeto.DORVIZA.UI
         private Methodology _selOtherMeth;
         private ContentType _selOtherDocType = ContentType.Document;
         private System.Windows.Forms.CheckBox chkCopyChildren;
-        private System.Windows.Forms.Label lblSelectDocType2;
+        private System.Windows.Forms.Label lblSelectDocType;
         private System.Windows.Forms.Label labNewName;
         private System.Windows.Forms.TextBox txtNewName;
         private System.ComponentModel.Container components = null;
@@ -95,7 +95,7 @@ namespace Ixbeto.DORVIZA.UI
             this.labNewName = new System.Windows.Forms.Label();
             this.cbOtherMeths = new System.Windows.Forms.ComboBox();
             this.lblOtherMeths = new System.Windows.Forms.Label();
-            this.lblSelectDocType2 = new System.Windows.Forms.Label();
+            this.lblSelectDocType = new System.Windows.Forms.Label();
             this.cbOtherDocType = new System.Windows.Forms.ComboBox();
             this.btnSave = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
@@ -109,7 +109,7 @@ namespace Ixbeto.DORVIZA.UI
             this.pnlOtherMeths.Controls.Add(this.labNewName);
             this.pnlOtherMeths.Controls.Add(this.cbOtherMeths);
             this.pnlOtherMeths.Controls.Add(this.lblOtherMeths);
-            this.pnlOtherMeths.Controls.Add(this.lblSelectDocType2);
+            this.pnlOtherMeths.Controls.Add(this.lblSelectDocType);
             this.pnlOtherMeths.Controls.Add(this.cbOtherDocType);
             this.pnlOtherMeths.Location = new System.Drawing.Point(24, 16);
             this.pnlOtherMeths.Name = "pnlOtherMeths";
@@ -155,14 +155,14 @@ namespace Ixbeto.DORVIZA.UI
             this.lblOtherMeths.Text = "Methodology to copy to:";
             this.lblOtherMeths.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
             //
-            // lblSelectDocType2
+            // lblSelectDocType
             //
-            this.lblSelectDocType2.Location = new System.Drawing.Point(0, 56);
-            this.lblSelectDocType2.Name = "lblSelectDocType2";
-            this.lblSelectDocType2.Size = new System.Drawing.Size(216, 14);
-            this.lblSelectDocType2.TabIndex = 0;
-            this.lblSelectDocType2.Text = "Area to copy to:";
-            this.lblSelectDocType2.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
+            this.lblSelectDocType.Location = new System.Drawing.Point(0, 56);
+            this.lblSelectDocType.Name = "lblSelectDocType";
+            this.lblSelectDocType.Size = new System.Drawing.Size(216, 14);
+            this.lblSelectDocType.TabIndex = 0;
+            this.lblSelectDocType.Text = "Area to copy to:";
+            this.lblSelectDocType.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
             //
             // cbOtherDocType
             //
