@@ -574,7 +574,7 @@ namespace Ixbeto.DORVIZA.UI
             }
             catch (Exception exception2)
             {
-                throw new Exception("Unknown MSHTML Error - command " + command.ToString(), exception2);
+                throw new Exception("Unknown MSHTML Error - command " + command, exception2);
             }
 		}
 

@@ -162,8 +162,7 @@ namespace Ixbeto.DORVIZA.UI
 		{
 			if(listFavourites.SelectedItem != null)
 			{
-                DORVIZAMenuItemEx myItem = ((DORVIZAMenuItemEx)listFavourites.SelectedItem);
-                return myItem;
+                return (DORVIZAMenuItemEx)listFavourites.SelectedItem;
 			}
 			return null;
 		}
