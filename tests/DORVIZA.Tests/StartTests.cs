@@ -105,7 +105,7 @@ namespace DORVIZA.Tests
 		[Fact]
 		public void AWebAddressIsHandedToTheBrowser()
 		{
-			string launcher = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../006_DORVIZA/bin/Debug/BrowserLauncher.exe");
+			string launcher = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../DORVIZA/bin/Debug/BrowserLauncher.exe");
 			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + launcher + "\" http://www.productsite.example/");
 			start.UseShellExecute = false;
 			start.RedirectStandardOutput = true;
