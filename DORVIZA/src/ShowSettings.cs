@@ -63,7 +63,7 @@ namespace DORVIZA
 		private System.Windows.Forms.Label label5;
 		private System.Windows.Forms.Panel panDivider1;
 		private System.Windows.Forms.Button btnTabOptions;
-		private System.Windows.Forms.Button btnMathManager;
+		private System.Windows.Forms.Button btnHideMethodologies;
 		private System.Windows.Forms.Panel panDivider2;
 		private System.Windows.Forms.CheckBox chktreeViewBranchOption;
 		private Document _currentDocument;
@@ -152,7 +152,7 @@ namespace DORVIZA
 			this.btnBranding = new System.Windows.Forms.Button();
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.chktreeViewBranchOption = new System.Windows.Forms.CheckBox();
-			this.btnMathManager = new System.Windows.Forms.Button();
+			this.btnHideMethodologies = new System.Windows.Forms.Button();
 			this.btnTabOptions = new System.Windows.Forms.Button();
 			this.panDivider2 = new System.Windows.Forms.Panel();
 			this.panDivider1 = new System.Windows.Forms.Panel();
@@ -420,7 +420,7 @@ namespace DORVIZA
 			this.gbMainUI.Controls.Add(this.btnBranding);
 			this.gbMainUI.Controls.Add(this.panel1);
 			this.gbMainUI.Controls.Add(this.chktreeViewBranchOption);
-			this.gbMainUI.Controls.Add(this.btnMathManager);
+			this.gbMainUI.Controls.Add(this.btnHideMethodologies);
 			this.gbMainUI.Controls.Add(this.btnTabOptions);
 			this.gbMainUI.Controls.Add(this.panDivider2);
 			this.gbMainUI.Controls.Add(this.panDivider1);
@@ -502,15 +502,15 @@ namespace DORVIZA
 			this.chktreeViewBranchOption.Text = "Only display one content tree branch at a time";
 			this.chktreeViewBranchOption.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 			// 
-			// btnMathManager
+			// btnHideMethodologies
 			// 
-			this.btnMathManager.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.btnMathManager.Location = new System.Drawing.Point(200, 136);
-			this.btnMathManager.Name = "btnMathManager";
-			this.btnMathManager.Size = new System.Drawing.Size(152, 23);
-			this.btnMathManager.TabIndex = 12;
-			this.btnMathManager.Text = "Hide/Show Methodologies";
-			this.btnMathManager.Click += new System.EventHandler(this.btnMathManager_Click);
+			this.btnHideMethodologies.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnHideMethodologies.Location = new System.Drawing.Point(200, 136);
+			this.btnHideMethodologies.Name = "btnHideMethodologies";
+			this.btnHideMethodologies.Size = new System.Drawing.Size(152, 23);
+			this.btnHideMethodologies.TabIndex = 12;
+			this.btnHideMethodologies.Text = "Hide/Show Methodologies";
+			this.btnHideMethodologies.Click += new System.EventHandler(this.btnHideMethodologies_Click);
 			// 
 			// btnTabOptions
 			// 
@@ -730,9 +730,7 @@ namespace DORVIZA
 				// missing value. Either way, ToString throws NullReferenceException, which maps to
 				// "[None found]".
 				Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer");			
-				string versionData = rk.GetValue("Version").ToString();
-			
-				return versionData;
+				return rk.GetValue("Version").ToString();
 			}
 			catch (System.NullReferenceException)
 			{
@@ -1059,7 +1057,7 @@ namespace DORVIZA
 			_toolTip.SetToolTip(this.btnTabOptions, toolTipMessage);
 
 			toolTipMessage = "Select the methodologies you want to see in the DORVIZA content view.";
-			_toolTip.SetToolTip(this.btnMathManager, toolTipMessage);
+			_toolTip.SetToolTip(this.btnHideMethodologies, toolTipMessage);
 
 			toolTipMessage = "Select to limit the number of branches displayed in the DORVIZA content view to one.";
 			_toolTip.SetToolTip(this.chktreeViewBranchOption, toolTipMessage);
@@ -1272,8 +1270,8 @@ namespace DORVIZA
 				{
 					if (RegistrationSuccessful != null)
 					{
-						RegistrationEventArgs e1 = new RegistrationEventArgs(_license);
-						RegistrationSuccessful(this, e1);
+						RegistrationEventArgs registeredArgs = new RegistrationEventArgs(_license);
+						RegistrationSuccessful(this, registeredArgs);
 						Application.DoEvents();
 					}
 				}
@@ -1337,7 +1335,7 @@ namespace DORVIZA
 		/// <summary>
 		/// Edit what methodologies are to be visible to the average user.
 		/// </summary>
-		private void btnMathManager_Click(object sender, System.EventArgs e)
+		private void btnHideMethodologies_Click(object sender, System.EventArgs e)
 		{
 			Ixbeto.DORVIZA.UI.HideMethodologies methodologies = 
 				new Ixbeto.DORVIZA.UI.HideMethodologies();
@@ -1360,10 +1358,10 @@ namespace DORVIZA
 
 				if (DocumentController.DocumentExists(currentDocument, true))
 				{
-					Document docDetailss = DocumentController.GetDocument(currentDocument, true);
+					Document currentDoc = DocumentController.GetDocument(currentDocument, true);
 
-                   if (docDetailss != null)
-                        docDetails = string.Format("Document details - {0}", docDetailss.ToString());
+                   if (currentDoc != null)
+                        docDetails = string.Format("Document details - {0}", currentDoc.ToString());
 				}
 				
 				// The diagnostic text goes to a fixed file at the root of drive C, replacing any
@@ -1389,10 +1387,10 @@ namespace DORVIZA
 				path = Path.Combine(path, Application.ProductName);
 				string file = Path.Combine(path, "UserData.xml");
 
-				Process run1 = new Process();
-				run1.StartInfo.FileName = @"notepad.exe";
-				run1.StartInfo.Arguments = file;
-				run1.Start();
+				Process runUserData = new Process();
+				runUserData.StartInfo.FileName = @"notepad.exe";
+				runUserData.StartInfo.Arguments = file;
+				runUserData.Start();
 
 
 			}

@@ -656,7 +656,7 @@ namespace DORVIZA.Tests
 					Ui.Get<CheckedListBox>(hide, "lbMeths").SetItemChecked(1, false);
 					hide.AcceptButton.PerformClick();
 				});
-				Ui.Call(settings, "btnMathManager_Click", null, EventArgs.Empty);
+				Ui.Call(settings, "btnHideMethodologies_Click", null, EventArgs.Empty);
 				Ui.Get<TrackBar>(settings, "spinHistory").Value = 3;
 				Ui.Call(settings, "btnClose_Click", null, EventArgs.Empty);
 			});
